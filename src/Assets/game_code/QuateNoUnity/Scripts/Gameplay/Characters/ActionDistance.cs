@@ -1,0 +1,10 @@
+#nullable enable
+namespace com.ixvoto.gameplay.characters
+{
+    public enum ActionDistance
+    {
+        Mele,
+        Ranged,
+        None,
+    }
+}

@@ -1,0 +1,8 @@
+#nullable enable
+namespace com.ixvoto.gameplay
+{
+    public interface IRaycastable
+    {
+        bool HandleRaycast();
+    }
+}

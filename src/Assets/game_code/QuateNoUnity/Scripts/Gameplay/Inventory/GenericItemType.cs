@@ -1,0 +1,10 @@
+#nullable enable
+namespace com.ixvoto.gameplay.inventory
+{
+    public enum GenericItemType
+    {
+        Toolkit,
+        TalismanOfLore,
+        WandOfMagic,
+    }
+}

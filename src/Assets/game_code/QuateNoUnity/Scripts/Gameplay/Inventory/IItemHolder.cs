@@ -1,0 +1,8 @@
+#nullable enable
+namespace com.ixvoto.gameplay.inventory
+{
+    public interface IItemHolder
+    {
+        InventoryItem GetItem();
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+#nullable enable
+namespace com.ixvoto.gameplay.ui
+{
+    public enum MoveToTrapMode
+    {
+        None,
+        DisarmTrap,
+        JumpTrap
+    }
+}

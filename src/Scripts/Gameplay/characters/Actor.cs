@@ -1,0 +1,8 @@
+using Mirror;
+
+namespace com.ixvoto.gameplay.characters
+{
+    public class Actor : NetworkBehaviour
+    {
+    }
+}

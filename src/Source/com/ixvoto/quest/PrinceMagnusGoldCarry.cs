@@ -1,0 +1,25 @@
+using com.ixvoto.gameplay.characters;
+using com.ixvoto.gameplay.inventory;
+using com.ixvoto.level;
+using com.ixvoto.player;
+using Mirror;
+using UnityEngine;
+
+namespace com.ixvoto.quest
+{
+    public class PrinceMagnusGoldCarry : NetworkBehaviour, IHeroMovementDiceModifier
+    {
+        [SyncVar] bool carryingGold = false;
+        public bool CarryingGold { get => carryingGold; set => carryingGold = value; }
+
+        public int GetModifiedMovementDice(int updatePhase, int currentDice, GameObject hero)
+        {
+            if (carryingGold == false)
+                return currentDice;
+            // In the finalize phase, drop one die but keep at least one
+            if (updatePhase == 1)
+                currentDice = Mathf.Max(currentDice - 1, 1);
+            return currentDice;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using com.ixvoto.gameplay.turnmanagement.turnevents;
+using UnityEngine;
+
+namespace com.ixvoto.gameplay.turnmanagement.eventcreators
+{
+    public static class TriggerFallingRockTrapEventCreator
+    {
+        public static void Trigger(GameObject hero, GameObject trap, int damage)
+        {
+            HeroTurnEvents heroTurnEvents = hero.GetComponent<HeroTurnEvents>();
+
+            if (heroTurnEvents == null)
+            {
+                Debug.LogError("Null HeroTurnEvents encountered in TriggerFallingRockTrapEventCreator:Trigger for object - " + hero.name);
+                return;
+            }
+
+            heroTurnEvents.AddEvent(new TriggerFallingRockTrapEvent(trap, damage));
+        }
+    }
+}
