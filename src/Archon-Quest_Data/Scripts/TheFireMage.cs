@@ -77,7 +77,7 @@ namespace com.ixvoto.quest
             EnemyActor actor = enemy.GetComponent<EnemyActor>();
             if (actor != null && actor.EnemyName.Equals("Balur"))
             {
-                NetworkbalurAlive = false;
+                balurAlive = false;
             }
         }
 

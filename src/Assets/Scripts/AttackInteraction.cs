@@ -32,7 +32,7 @@ namespace com.ixvoto.gameplay.combat
                 return false;
             }
             HeroAttackAllowedMode attackMode = CanAttackTurnValidator.CanAttack(currentHero);
-            if (attackMode == HeroAttackAllowedMode.NotAllowed)
+            if (attackMode == HeroAttackAllowedMode.None)
             {
                 return false;
             }

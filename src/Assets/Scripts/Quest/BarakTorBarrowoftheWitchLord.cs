@@ -1,4 +1,3 @@
-using com.ixvoto.common;
 using Mirror;
 using System;
 using System.Collections;
@@ -8,9 +7,7 @@ using com.ixvoto.common.types;
 using com.ixvoto.gameplay;
 using com.ixvoto.gameplay.characters;
 using com.ixvoto.gameplay.discovery;
-using com.ixvoto.gameplay.effects;
 using com.ixvoto.gameplay.inventory;
-using com.ixvoto.gameplay.items;
 using com.ixvoto.quest.common;
 using UnityEngine;
 
@@ -59,7 +56,7 @@ namespace com.ixvoto.quest {
             if (enemy.name == "Zombie - Star of the West") {
                 Debug.Log("Adding the star of the west to inventory of " + hero.name);
                 RpcMessageBox("Star of the West", "Upon killing the Zombie you find the Star of the West was\nin its hand. Now, you must return this artifact to safety.");
-                this.NetworkstarFound = true;
+                this.starFound = true;
             }
         }
 
@@ -151,7 +148,7 @@ namespace com.ixvoto.quest {
 
             if (this.actorsCrossed.Count == HeroTypeUtils.GetNormalCharacterTypes().Count()) {
                 // occupants have crossed
-                NetworkwallCollapsed = true;
+                wallCollapsed = true;
                 base.StartCoroutine(this.RunCollapseWall());
             }
         }
@@ -179,7 +176,7 @@ namespace com.ixvoto.quest {
 
             if (RoomManager.LocationToRoom(actorPos) == 3) {
                 // someone entered the tomb
-                this.NetworkwitchLordReleased = true;
+                this.witchLordReleased = true;
                 base.StartCoroutine(this.ReleaseWitchLord());
             }
         }

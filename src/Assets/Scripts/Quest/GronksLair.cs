@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Mirror;
-using com.ixvoto.common.data;
 using com.ixvoto.gameplay;
 using com.ixvoto.gameplay.characters;
 using com.ixvoto.quest.common;

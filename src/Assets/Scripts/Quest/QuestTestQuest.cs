@@ -1,7 +1,5 @@
 using UnityEngine;
-using UnityEngine.Tilemaps;
 using Mirror;
-using com.ixvoto.common.data;
 using com.ixvoto.common.types;
 using com.ixvoto.quest.common;
 using com.ixvoto.gameplay;

@@ -2,7 +2,6 @@ using Mirror;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using com.ixvoto.common.data;
 using com.ixvoto.common.types;
 using com.ixvoto.gameplay;
 using com.ixvoto.gameplay.inventory;

@@ -27,6 +27,8 @@ namespace com.ixvoto.gameplay.spells
         [Tooltip("The effects of this spell")]
         [SerializeField] private SpellEffects spellEffect;
 
+        public const string FearSpellCardId = "1ae0742a-8c99-440a-99e0-63b60c938b5c";
+
         private static Dictionary<string, SpellCard> itemLookupCache;
 
         public static IEnumerable<SpellCard> GetAllItems()

@@ -4,22 +4,15 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Mirror;
-using com.ixvoto.color;
 using com.ixvoto.common.types;
-using com.ixvoto.core;
 using com.ixvoto.gameplay;
-using com.ixvoto.gameplay.cards;
 using com.ixvoto.gameplay.characters;
 using com.ixvoto.gameplay.combat;
 using com.ixvoto.gameplay.discovery;
 using com.ixvoto.gameplay.inventory;
 using com.ixvoto.gameplay.movement;
-using com.ixvoto.gameplay.network;
-using com.ixvoto.gameplay.spaceobjects;
-using com.ixvoto.gameplay.spaceobjects.Doors;
 using com.ixvoto.gameplay.turnmanagement;
 using com.ixvoto.gameplay.ui;
-using com.ixvoto.movement;
 using com.ixvoto.quest.common;
 
 namespace com.ixvoto.quest
@@ -153,7 +146,7 @@ namespace com.ixvoto.quest
                                         "you may not attack or defend yourself. If you put the gold\n" +
                                         "down, it will disappear back into the mine.");
 
-            NetworkallowExit = true;
+            allowExit = true;
 
             yield break;
         }

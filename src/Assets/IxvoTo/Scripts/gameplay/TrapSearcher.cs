@@ -1,4 +1,5 @@
 using System.Collections;
+using com.ixvoto.gameplay.traps;
 using com.ixvoto.gameplay.turnmanagement.eventcreators;
 using com.ixvoto.gameplay.turnmanagement.turnvalidators;
 using com.ixvoto.menu.common;

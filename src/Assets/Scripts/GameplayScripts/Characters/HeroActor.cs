@@ -19,6 +19,9 @@ namespace com.ixvoto.gameplay.characters
         // and all instances will be automatically updated on start
         [SyncVar]
         private string heroName;
+        // The most dice a hero can roll at once
+        public const int MaxAttackDice = 6;
+
         public HeroType HeroType => heroType;
         public string HeroName => heroName;
 

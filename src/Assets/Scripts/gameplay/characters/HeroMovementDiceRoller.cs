@@ -57,6 +57,11 @@ namespace com.ixvoto.gameplay.characters
             RpcEndRollMovement();
         }
 
+        public static int GetMovementDieRoll()
+        {
+            return UnityEngine.Random.Range(1, 7);
+        }
+
         [TargetRpc]
         private void RpcEndRollMovement()
         {

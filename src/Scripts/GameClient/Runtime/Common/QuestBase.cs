@@ -103,7 +103,7 @@ namespace com.ixvoto.quest.common {
                         }
                         yield return new WaitForSeconds(5);
                         EnemyAttacker attacker = wm.GetComponent<EnemyAttacker>();
-                        yield return attacker.AttackHero(hero);
+                        yield return attacker.AttackHero(hero.GetComponent<HeroActor>());
                         yield break;
                     }
                 }

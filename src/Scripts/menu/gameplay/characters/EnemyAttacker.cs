@@ -1,3 +1,4 @@
+using com.ixvoto.gameplay.combat;
 using Mirror;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,8 +15,8 @@ namespace com.ixvoto.gameplay.characters
             var enemyStats = GetComponent<EnemyStats>();
             var heroAttacker = heroActor.GetComponent<HeroAttacker>();
 
-            heroAttacker.ServerFaceEnemy(GetComponent<EnemyActor>());
-            heroAttacker.RpcStartEnemyAttack(this);
+            heroAttacker.ServerFaceEnemy(gameObject);
+            heroAttacker.RpcStartEnemyAttack(gameObject);
 
             yield return new WaitForSeconds(1);
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.ixvoto.common.types;
 using com.ixvoto.gameplay.characters;
 using com.ixvoto.gameplay.inventory;
-using com.ixvoto.level;
 using com.ixvoto.quest.common;
 using Mirror;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using com.ixvoto.gameplay.characters;
 using com.ixvoto.gameplay.inventory;
-using com.ixvoto.level;
-using com.ixvoto.player;
 using Mirror;
 using UnityEngine;
 

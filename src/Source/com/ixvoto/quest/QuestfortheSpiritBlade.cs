@@ -2,7 +2,6 @@ using System.Collections;
 using com.ixvoto.common.types;
 using com.ixvoto.gameplay.characters;
 using com.ixvoto.gameplay.inventory;
-using com.ixvoto.level;
 using com.ixvoto.quest.common;
 using Mirror;
 using UnityEngine;

@@ -4,7 +4,6 @@ using Mirror;
 using UnityEngine;
 
 using com.ixvoto.common.types;
-using com.ixvoto.common.dungeon;
 using com.ixvoto.gameplay.characters;
 using com.ixvoto.gameplay.inventory;
 using com.ixvoto.quest.common;

@@ -4,10 +4,8 @@ using System.Linq;
 using UnityEngine;
 using com.ixvoto.gameplay.characters;
 using com.ixvoto.gameplay.turnmanagement;
-using com.ixvoto.gameplay.trapsandencounters;
 using com.ixvoto.gameplay.spells;
 using com.ixvoto.gameplay.traps;
-using com.ixvoto.graph.grid.interfaces;
 using Mirror;
 
 namespace com.ixvoto.gameplay.movement

@@ -4,15 +4,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using com.ixvoto.gameplay.characters;
 using com.ixvoto.gameplay.doors;
-using com.ixvoto.gameplay.encounters;
-using com.ixvoto.gameplay.encounters.factories;
 using com.ixvoto.gameplay.spells;
-using com.ixvoto.gameplay.spells.interfaces;
 using com.ixvoto.gameplay.traps;
 using com.ixvoto.gameplay.turnmanagement;
 using com.ixvoto.gameplay.turnmanagement.turnvalidators;
 using com.ixvoto.gameplay.ui;
-using com.ixvoto.graph.grid.interfaces;
 using com.ixvoto.quest.common;
 using Mirror;
 
@@ -249,7 +245,7 @@ namespace com.ixvoto.gameplay.movement
                         }
                     }
 
-                    if(heroController.MoveToTrapMode != MoveToTrapMode.Normal && lastPosition.HasValue)
+                    if(heroController.MoveToTrapMode != MoveToTrapMode.None && lastPosition.HasValue)
                     {
                         if (movementSelectorMap.ContainsKey(lastPosition.Value))
                         {

@@ -1,3 +1,4 @@
+using com.ixvoto.gameplay.characters;
 using com.ixvoto.gameplay.turnmanagement;
 using com.ixvoto.gameplay.doors;
 using Mirror;

@@ -197,7 +197,7 @@ namespace com.ixvoto.quest
 
                 EnemyAttacker enemyAttacker = instantiatedGargoyle.GetComponent<EnemyAttacker>();
 
-                yield return enemyAttacker.AttackHero(hero);
+                yield return enemyAttacker.AttackHero(hero.GetComponent<HeroActor>());
             }
         }
 

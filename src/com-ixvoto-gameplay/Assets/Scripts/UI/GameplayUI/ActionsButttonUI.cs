@@ -416,7 +416,7 @@ namespace com.ixvoto.gameplay.ui
                 return;
             }
 
-            bool canAttack = CanAttackTurnValidator.CanAttack(currentTurnHero);
+            bool canAttack = CanAttackTurnValidator.CanAttack(currentTurnHero) != CanAttackTurnValidator.HeroAttackAllowedMode.None;
 
             if (attackSelected && !canAttack)
             {

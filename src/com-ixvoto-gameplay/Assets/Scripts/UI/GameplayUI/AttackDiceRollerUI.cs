@@ -86,13 +86,13 @@ namespace com.ixvoto.gameplay.ui
                     switch (results[i])
                     {
                         case CombatDie.Faces.Skull:
-                            die.StopDie(DieRoller6Sided.DiceSideFaces.Skull);
+                            die.StopDie(4);
                             break;
                         case CombatDie.Faces.BlackShield:
-                            die.StopDie(DieRoller6Sided.DiceSideFaces.BlackShield);
+                            die.StopDie(1);
                             break;
                         case CombatDie.Faces.WhiteShield:
-                            die.StopDie(DieRoller6Sided.DiceSideFaces.WhiteShield);
+                            die.StopDie(2);
                             break;
                     }
 

@@ -1,5 +1,6 @@
 using com.ixvoto.common.utility;
 using com.ixvoto.gameplay.characters;
+using com.ixvoto.gameplay.combat;
 using com.ixvoto.menu.common;
 using System.Collections;
 using UnityEngine;

@@ -96,7 +96,7 @@ namespace com.ixvoto.gameplay.movement
             cellValue += GetMovementTurnFactor(enemy , destination.RequiredSteps);
             cellValue += GetDefensibleDirectionsFactor(enemy , destination.Cell);
 
-            if(isApproach && actionComponent.RequiredActionDistance == ActionDistance.Adjacent)
+            if(isApproach && actionComponent.RequiredActionDistance == ActionDistance.Mele)
             {
                 cellValue += GetMeleApproachFactor(destination.Cell);
             }

@@ -68,7 +68,7 @@ namespace com.ixvoto.gameplay.traps
         [Server]
         public override void ServerTriggerTrap(GameObject playerObject)
         {
-            NetworkisTriggered = true;
+            isTriggered = true;
             RpcTriggerTrap(playerObject);
             EnableWallDisplay();
         }

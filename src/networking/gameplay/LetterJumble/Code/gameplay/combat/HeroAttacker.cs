@@ -6,6 +6,7 @@ using com.ixvoto.gameplay.inventory;
 using com.ixvoto.gameplay.spells;
 using com.ixvoto.gameplay.turnmanagement.eventcreators;
 using com.ixvoto.gameplay.turnmanagement.turnvalidators;
+using com.ixvoto.gameplay.ui;
 using com.ixvoto.quest.common;
 using Mirror;
 using UnityEngine;
@@ -67,8 +68,8 @@ namespace com.ixvoto.gameplay.combat
         [Server]
         private IEnumerator ServerAttackEnemy(GameObject enemy)
         {
-            CanAttackTurnValidator.AttackTypes attackType = CanAttackTurnValidator.CanAttack(gameObject);
-            if (attackType == CanAttackTurnValidator.AttackTypes.None)
+            CanAttackTurnValidator.HeroAttackAllowedMode attackType = CanAttackTurnValidator.CanAttack(gameObject);
+            if (attackType == CanAttackTurnValidator.HeroAttackAllowedMode.None)
             {
                 RpcEndAttackEnemy();
                 yield break;
@@ -98,13 +99,13 @@ namespace com.ixvoto.gameplay.combat
         [ClientRpc]
         private void RpcStartAttackEnemy(GameObject enemy)
         {
-            FindObjectOfType<AttackDisplayUI>().StartAttack(gameObject, enemy, hasAuthority);
+            FindObjectOfType<AttackDisplayUI>().StartAttack(GetComponent<HeroActor>(), enemy.GetComponent<EnemyActor>(), hasAuthority);
         }
 
         [ClientRpc]
         public void RpcStartEnemyAttack(GameObject enemyAttacker)
         {
-            FindObjectOfType<AttackDisplayUI>().StartDefend(gameObject, enemyAttacker);
+            FindObjectOfType<AttackDisplayUI>().StartDefend(GetComponent<HeroActor>(), enemyAttacker.GetComponent<EnemyActor>());
         }
 
 

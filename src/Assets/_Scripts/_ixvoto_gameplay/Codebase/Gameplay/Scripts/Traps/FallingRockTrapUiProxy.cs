@@ -72,7 +72,7 @@ namespace com.ixvoto.gameplay.traps
         [Server]
         private void RollFallingRockTrapDamageQuest13(GameObject trap)
         {
-            int roll = movement.HeroMovementDiceRoller.GetMovementDieRoll();
+            int roll = characters.HeroMovementDiceRoller.GetMovementDieRoll();
 
             bool hasHelm = false;
             inventory.Equipment equipment = GetComponent<inventory.Equipment>();

@@ -1,5 +1,4 @@
 using com.ixvoto.gameplay.characters;
-using com.ixvoto.gameplay.skills;
 using System.Collections;
 using TMPro;
 using UnityEngine;

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using com.ixvoto.gameplay;
+using com.ixvoto.gameplay.doors;
 using Mirror;
 using UnityEngine;
 

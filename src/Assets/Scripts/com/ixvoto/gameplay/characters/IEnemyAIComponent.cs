@@ -1,0 +1,7 @@
+namespace com.ixvoto.gameplay.characters
+{
+    public interface IEnemyAIComponent
+    {
+        ActionDistance RequiredActionDistance { get; }
+    }
+}
