@@ -42,7 +42,7 @@ namespace Example
                 Box(New("stairway", Root, cell), CollisionTest.STAIRWAY_LAYER_NAME, new Vector3(0.8f, 0.2f, 0.8f));
             }
             Furniture("table", new Vector3Int(2, 0, 6));
-            Furniture("chest", new Vector3Int(5, 0, 14));
+            Furniture("chest", new Vector3Int(17, 0, 1));
             Furniture("bookcase", new Vector3Int(24, 0, 13));
             Furniture("weaponsRack", new Vector3Int(11, 0, 17));
             Trap<PitTrap>("pitTrap", new Vector3Int(15, 0, 11), CollisionTest.PIT_TRAP_LAYER_NAME, "pitTrapModel");

@@ -115,7 +115,7 @@ namespace Example
         public static GameObject MovementTilePrefab()
         {
             GameObject tile = Prefab("movementTile");
-            Box(tile, CollisionTest.MOVEMENT_SELECTOR_LAYER_NAME, new Vector3(1f, 0.1f, 1f)).center = new Vector3(0f, -0.5f, 0f);
+            Box(tile, CollisionTest.MOVEMENT_SELECTOR_LAYER_NAME, new Vector3(0.9f, 0.1f, 0.9f)).center = new Vector3(0f, -0.5f, 0f);
             Model(tile);
             Add<MovementSelector>(tile);
             return tile;

@@ -60,6 +60,7 @@ namespace Tests
         public void AHeroBackOnTheStairwayIsAskedWhetherToLeave()
         {
             var game = Play.Started();
+            Play.MovementDice(4);
             game.Run("click movementButton", "wait 2", "cell 11 8", "wait 2", "cell 12 8", "wait 1");
             Assert.Equal("text messageTitleText: Exit Dungeon?", game.Line("text messageTitleText"));
 

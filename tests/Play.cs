@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using com.ixvoto.common.state;
 using com.ixvoto.common.types;
+using com.ixvoto.gameplay.characters;
 using com.ixvoto.gameplay.inventory;
 using Example;
 using UnityEngine;
@@ -24,7 +25,22 @@ namespace Tests
             PersistentGameState.HeroGold = new Dictionary<HeroType, int>();
             PersistentGameState.HeroEquipment = new Dictionary<HeroType, Dictionary<EquipLocation, string>>();
             PersistentGameState.HeroInventoryItems = new Dictionary<HeroType, List<string>>();
+            UnityEngine.Random.InitState(1);
             return Game.StartQuest(questName);
+        }
+
+        public static GameObject Hero(HeroType heroType)
+        {
+            return Object.FindObjectsOfType<HeroActor>().Single(hero => hero.HeroType == heroType).gameObject;
+        }
+
+        /// <summary>Gives every hero this many movement dice, so that a test's moves are always within reach.</summary>
+        public static void MovementDice(int dice)
+        {
+            foreach (HeroMovementDice movementDice in Object.FindObjectsOfType<HeroMovementDice>())
+            {
+                Scene.Set(movementDice, "defaultMovementPoints", dice);
+            }
         }
 
         /// <summary>A quest whose spell draft is done (the Wizard took Air, Earth and Fire, the Elf Water) and whose first turn has begun.</summary>
