@@ -146,7 +146,6 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            Resetting?.Invoke();
             foreach (GameObject go in objects.ToArray())
             {
                 if (go.transform.parent == null)
@@ -154,6 +153,7 @@ namespace UnityEngine
                     DestroyNow(go);
                 }
             }
+            Resetting?.Invoke();
             objects.Clear();
             behaviours.Clear();
             coroutines.Clear();

@@ -73,6 +73,8 @@ namespace com.ixvoto.gameplay.turnmanagement
             List<EnemyActor> enemies = GetAllActiveEnemies();
             if (enemies == null || enemies.Count == 0)
             {
+                // Let the turn that started this one finish first (a synchronous end would start the next turn inside it)
+                yield return null;
                 EndTurn();
                 yield break;
             }
