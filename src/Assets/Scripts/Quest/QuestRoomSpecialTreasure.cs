@@ -134,11 +134,11 @@ namespace com.ixvoto.quest {
 
             if (trapTriggered) {
                 if (this.TreasureDisarmFailedHandler != null) {
-                    this.TreasureDisarmFailedHandler.Invoke(hero);
+                    yield return Quest.StartCoroutine(this.TreasureDisarmFailedHandler(hero));
                 }
             } else {
                 if (this.TreasureDisarmSuccessfulHandler != null) {
-                    this.TreasureDisarmSuccessfulHandler.Invoke(hero);
+                    yield return Quest.StartCoroutine(this.TreasureDisarmSuccessfulHandler(hero));
                 }
             }
         }
