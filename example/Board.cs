@@ -151,7 +151,7 @@ namespace Example
             GameObject model = Model(trap);
             model.SetActive(false);
             trap.AddComponent<NetworkIdentity>();
-            return Add<T>(trap, modelField, model, "searchPoints", new[] { trap.transform }, "blinkCount", 4, "blinkDelaySeconds", 0.25f);
+            return Add<T>(trap, modelField, model, "searchPoints", new[] { trap.transform });
         }
 
         public T FallingRockTrap<T>(string name, Vector3Int cell) where T : FallingRockTrap

@@ -3,6 +3,7 @@ using com.ixvoto.gameplay.traps;
 using com.ixvoto.gameplay.turnmanagement.eventcreators;
 using com.ixvoto.gameplay.turnmanagement.turnvalidators;
 using com.ixvoto.menu.common;
+using com.ixvoto.quest.common;
 using Mirror;
 using UnityEngine;
 
@@ -73,6 +74,11 @@ namespace com.ixvoto.gameplay
                     }
                 }
             }
+
+            // The quest's own trapped furniture is found by the same search
+            QuestBase quest = FindObjectOfType<QuestBase>();
+            yield return StartCoroutine(quest.SearchForTraps(this.gameObject));
+            searchSuccess = searchSuccess || quest.LastSearchForTrapsFoundTrap();
 
             if (searchSuccess)
             {
