@@ -1,9 +1,10 @@
 using com.ixvoto.gameplay.characters;
 using Mirror;
+using UnityEngine;
 
 namespace com.ixvoto.gameplay.spells
 {
-    public class SpellEffectPassThroughRock : NetworkBehaviour
+    public class SpellEffectPassThroughRock : NetworkBehaviour, IMovementRollCompletedAware
     {
         [SyncVar]
         bool spellActive;
@@ -25,6 +26,12 @@ namespace com.ixvoto.gameplay.spells
         {
             spellActive = state;
             movingStarted = false;
+        }
+
+        // The move through rock starts with the hero's next movement roll.
+        public void MovementRollCompleted(GameObject hero)
+        {
+            movingStarted = spellActive;
         }
     }
 }

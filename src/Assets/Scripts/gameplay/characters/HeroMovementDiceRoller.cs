@@ -53,6 +53,10 @@ namespace com.ixvoto.gameplay.characters
             RpcMovementRollResults(resultList.ToArray());
 
             RollMovementCompletedEventCreator.RollMovementCompleted(gameObject, resultList.Sum());
+            foreach (IMovementRollCompletedAware rollAware in GetComponents<IMovementRollCompletedAware>())
+            {
+                rollAware.MovementRollCompleted(gameObject);
+            }
 
             RpcEndRollMovement();
         }
