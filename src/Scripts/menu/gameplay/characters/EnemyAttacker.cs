@@ -64,6 +64,11 @@ namespace com.ixvoto.gameplay.characters
                 heroRoll = null;
             }
 
+            foreach (IAttackCompletedAware attackAware in heroActor.GetComponents<IAttackCompletedAware>())
+            {
+                attackAware.AttackCompleted(heroActor.gameObject, gameObject, false);
+            }
+
             heroAttacker.RpcEndAttackHero();
         }
     }

@@ -117,39 +117,34 @@ namespace com.ixvoto.gameplay.characters
             StartCoroutine(ServerConsume(itemType, revivedHero));
         }
 
+        // The item has left the hero's inventory already (dropped on the consume slot).
         [Server]
         private IEnumerator ServerConsume(ConsumableItemType itemType, HeroType revivedHero)
         {
-            Inventory inventory = GetComponent<Inventory>();
-            InventoryItem item = inventory.GetAllItems().FirstOrDefault(i => i is ConsumableItem consumable && consumable.GetItemType() == itemType);
-            if (item != null)
+            CharacterHealth health = GetComponent<CharacterHealth>();
+            switch (itemType)
             {
-                inventory.RemoveItem(item);
-                CharacterHealth health = GetComponent<CharacterHealth>();
-                switch (itemType)
-                {
-                    case ConsumableItemType.PotionOfHealing:
-                        yield return health.AdjustHealth(Random.Range(1, 7));
-                        break;
-                    case ConsumableItemType.PotionOfHealingHalf:
-                        yield return health.AdjustHealth((Random.Range(1, 7) + 1) / 2);
-                        break;
-                    case ConsumableItemType.PotionOfStrength:
-                        strengthPotionActive = true;
-                        break;
-                    case ConsumableItemType.PotionOfDefense:
-                        defensePotionActive = true;
-                        break;
-                    case ConsumableItemType.HeroicBrew:
-                        GetComponent<PotionEffectHeroicBrew>().SetPotionActive(true);
-                        break;
-                    case ConsumableItemType.RingOfReturn:
-                        ReturnToStairway();
-                        break;
-                    case ConsumableItemType.ElixirOfLife:
-                        Revive(revivedHero);
-                        break;
-                }
+                case ConsumableItemType.PotionOfHealing:
+                    yield return health.AdjustHealth(Random.Range(1, 7));
+                    break;
+                case ConsumableItemType.PotionOfHealingHalf:
+                    yield return health.AdjustHealth((Random.Range(1, 7) + 1) / 2);
+                    break;
+                case ConsumableItemType.PotionOfStrength:
+                    strengthPotionActive = true;
+                    break;
+                case ConsumableItemType.PotionOfDefense:
+                    defensePotionActive = true;
+                    break;
+                case ConsumableItemType.HeroicBrew:
+                    GetComponent<PotionEffectHeroicBrew>().SetPotionActive(true);
+                    break;
+                case ConsumableItemType.RingOfReturn:
+                    ReturnToStairway();
+                    break;
+                case ConsumableItemType.ElixirOfLife:
+                    Revive(revivedHero);
+                    break;
             }
             RpcEndConsume();
         }
