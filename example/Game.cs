@@ -198,8 +198,7 @@ namespace Example
             if (button.interactable)
             {
                 EventSystem.current.pointerOverUi = true;
-                button.onClick.Invoke();
-                Engine.RunFrame();
+                Engine.RunFrame(button.onClick.Invoke);
                 EventSystem.current.pointerOverUi = false;
             }
             return string.Empty;
@@ -241,10 +240,12 @@ namespace Example
             }
             PointerEventData pointer = new PointerEventData(EventSystem.current) { pointerDrag = source, pointerEnter = destination };
             EventSystem.current.pointerOverUi = true;
-            item.OnBeginDrag(pointer);
-            ((IDragHandler)item).OnDrag(pointer);
-            ((IEndDragHandler)item).OnEndDrag(pointer);
-            Engine.RunFrame();
+            Engine.RunFrame(() =>
+            {
+                item.OnBeginDrag(pointer);
+                ((IDragHandler)item).OnDrag(pointer);
+                ((IEndDragHandler)item).OnEndDrag(pointer);
+            });
             EventSystem.current.pointerOverUi = false;
             return string.Empty;
         }
@@ -256,8 +257,7 @@ namespace Example
             {
                 return $"no {name} on screen\n";
             }
-            slider.value = value;
-            Engine.RunFrame();
+            Engine.RunFrame(() => slider.value = value);
             return string.Empty;
         }
 

@@ -174,7 +174,8 @@ namespace UnityEngine
             while (Now < until);
         }
 
-        internal static void RunFrame()
+        /// <summary>Runs one frame; the host's input (a UI event) is handled before the scripts' Update, as Unity's event system does.</summary>
+        internal static void RunFrame(Action input = null)
         {
             Frame++;
             Now += Step;
@@ -186,6 +187,7 @@ namespace UnityEngine
                     Send(mb, "Start");
                 }
             }
+            input?.Invoke();
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (mb.live && mb.started)
@@ -400,19 +402,19 @@ namespace UnityEngine
                     continue;
                 }
                 object current = top.Current;
+                int yieldFrame = Frame;
                 switch (current)
                 {
                     case null:
-                        c.waitingFor = () => true;
+                        c.waitingFor = () => Frame > yieldFrame;
                         return;
                     case WaitForSeconds wait:
                         float until = Now + wait.seconds - 1e-4f;
                         c.waitingFor = () => Now >= until;
                         return;
                     case WaitForEndOfFrame _:
-                        int frame = Frame;
                         c.atEndOfFrame = true;
-                        c.waitingFor = inEndOfFrame ? () => Frame > frame : (Func<bool>)(() => true);
+                        c.waitingFor = inEndOfFrame ? () => Frame > yieldFrame : (Func<bool>)(() => true);
                         return;
                     case Coroutine other:
                         if (!other.Done)
@@ -425,7 +427,7 @@ namespace UnityEngine
                         c.stack.Push(nested);
                         continue;
                     default:
-                        c.waitingFor = () => true;
+                        c.waitingFor = () => Frame > yieldFrame;
                         return;
                 }
             }

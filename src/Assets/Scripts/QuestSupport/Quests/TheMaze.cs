@@ -61,6 +61,8 @@ namespace com.ixvoto.quest
         [Server]
         protected override void ProcessMissionSuccess()
         {
+            // A hero that is first and last out ends the quest before ActorEnteredCell records it
+            if (!firstHeroExitedDungeon && herosExited.Count > 0) { firstExitHeroType = herosExited[0]; }
             if (HeroGold.ContainsKey(firstExitHeroType))
             {
                 HeroGold[firstExitHeroType] += 100;

@@ -517,8 +517,8 @@ namespace com.ixvoto.quest.common {
                 CacheHeroState(heroActor.gameObject);
             }
 
-            FindObjectOfType<TurnManager>().RemoveHeroTurns(heroActor.gameObject);
             herosExited.Add(heroActor.HeroType);
+            FindObjectOfType<TurnManager>().RemoveHeroTurns(heroActor.gameObject);
             NetworkServer.Destroy(heroActor.gameObject);
         }
 
