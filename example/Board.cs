@@ -31,7 +31,8 @@ namespace Example
 
         public Dictionary<int, Door> RoomDoors { get; } = new Dictionary<int, Door>();
 
-        public void Build()
+        /// <param name="quest13Trap">Quest 13 (Quest for the Spirit Blade) has its own kind of falling-rock trap.</param>
+        public void Build(bool quest13Trap)
         {
             Root = New("board").transform;
             BuildWalls();
@@ -47,7 +48,14 @@ namespace Example
             Furniture("weaponsRack", new Vector3Int(11, 0, 17));
             Trap<PitTrap>("pitTrap", new Vector3Int(15, 0, 11), CollisionTest.PIT_TRAP_LAYER_NAME, "pitTrapModel");
             Trap<SpearTrap>("spearTrap", new Vector3Int(9, 0, 8), CollisionTest.SPEAR_TRAP_LAYER_NAME, "spearTrapModel");
-            FallingRockTrap<FallingRockTrap>("fallingRockTrap", new Vector3Int(14, 0, 12));
+            if (quest13Trap)
+            {
+                FallingRockTrap<FallingRockTrapQuest13>("fallingRockTrap", new Vector3Int(14, 0, 12));
+            }
+            else
+            {
+                FallingRockTrap<FallingRockTrap>("fallingRockTrap", new Vector3Int(14, 0, 12));
+            }
             Pieces.Monster("Goblin", "Goblin", Root, new Vector3Int(2, 0, 2));
             Pieces.Monster("Orc", "Orc", Root, new Vector3Int(6, 0, 12));
             Pieces.Monster("Fimir", "Fimir", Root, new Vector3Int(15, 0, 3));

@@ -7,6 +7,7 @@ using com.ixvoto.common.state;
 using com.ixvoto.common.types;
 using com.ixvoto.gameplay;
 using com.ixvoto.gameplay.characters;
+using com.ixvoto.gameplay.discovery;
 using com.ixvoto.gameplay.doors;
 using com.ixvoto.gameplay.main;
 using com.ixvoto.gameplay.spells;
@@ -113,10 +114,11 @@ namespace Example
             cameraRig.AddComponent<CameraController>();
 
             Board = new Board();
-            Board.Build();
+            Board.Build(Quest is com.ixvoto.quest.QuestfortheSpiritBlade);
             GameObject movementTile = Pieces.MovementTilePrefab();
             HeroType[] heroTypes = HeroTypeUtils.GetNormalCharacterTypes().ToArray();
             GameObject[] heroPrefabs = heroTypes.Select(type => Pieces.HeroPrefab(type, movementTile)).ToArray();
+            QuestPieces.Add(Quest, Board, heroPrefabs, movementTile);
             for (int i = 0; i < heroTypes.Length; i++)
             {
                 GameObject spawnPoint = New("spawnPoint" + heroTypes[i], Board.Root, Board.StairwayCells[i]);
@@ -289,7 +291,7 @@ namespace Example
             {
                 screen.AppendLine($"turn {(turnManager.CurrentTurn.IsPlayerTurn ? turnManager.CurrentTurn.Hero.ToString() : "monsters")}");
             }
-            foreach (HeroActor hero in UnityEngine.Object.FindObjectsOfType<HeroActor>())
+            foreach (HeroActor hero in UnityEngine.Object.FindObjectsOfType<HeroActor>().Where(Seen))
             {
                 screen.AppendLine($"hero {hero.HeroType} {Cell(hero.transform)} body {hero.GetComponent<CharacterHealth>().Health}");
             }
@@ -321,6 +323,13 @@ namespace Example
                 screen.AppendLine($"camera {Number(camera.x)},{Number(camera.y)},{Number(camera.z)}");
             }
             return screen.ToString();
+        }
+
+        // A piece a VisibilityActivator hides is seen once its objects are shown.
+        private static bool Seen(Component piece)
+        {
+            VisibilityActivator activator = piece.GetComponent<VisibilityActivator>();
+            return activator == null || activator.ActivateObjects.Length == 0 || activator.ActivateObjects[0].activeSelf;
         }
 
         private static string Cell(Transform piece)

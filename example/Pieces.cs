@@ -28,6 +28,7 @@ namespace Example
             (HeroType.Dwarf, 2, 2, 7, 3),
             (HeroType.Elf, 2, 2, 6, 4),
             (HeroType.Wizard, 1, 2, 4, 6),
+            (HeroType.SirRagnar, 2, 2, 4, 3),
         };
 
         // name, type, movement, attack, defend, body, mind
@@ -46,8 +47,17 @@ namespace Example
 
         public static GameObject HeroPrefab(HeroType heroType, GameObject movementTile)
         {
+            GameObject hero = Hero(Prefab(heroType.ToString()), heroType, movementTile);
+            Add<VisibilityDiscoverer>(hero, "visibilitySourcePoints", new[] { hero.transform });
+            Add<HeroVisibilityDiscoverer>(hero);
+            Add<HeroPlayerPlacement>(hero);
+            return hero;
+        }
+
+        /// <summary>A hero's parts: its figures, its actions, its items and spells.</summary>
+        public static GameObject Hero(GameObject hero, HeroType heroType, GameObject movementTile)
+        {
             var figures = System.Array.Find(HeroFigures, f => f.type == heroType);
-            GameObject hero = Prefab(heroType.ToString());
             Box(hero, CollisionTest.HERO_LAYER_NAME, CellSize);
             Model(hero, "NormalizedModel");
             Add<NetworkIdentity>(hero);
@@ -70,8 +80,6 @@ namespace Example
             Add<HeroDoorOpener>(hero);
             Add<HeroAttacker>(hero, "damageClips", new[] { Sound() });
             Add<HeroPitTrapDiceEffect>(hero);
-            Add<VisibilityDiscoverer>(hero, "visibilitySourcePoints", new[] { hero.transform });
-            Add<HeroVisibilityDiscoverer>(hero);
             Add<SecretDoorSearcher>(hero);
             Add<TrapSearcher>(hero);
             Add<TrapDisarmer>(hero);
@@ -107,7 +115,6 @@ namespace Example
             Add<HeroSpellEffectSleep>(hero);
             Add<HeroSpellEffectFear>(hero);
             Add<HeroSpellEffectTempest>(hero);
-            Add<HeroPlayerPlacement>(hero);
             return hero;
         }
 
@@ -124,9 +131,18 @@ namespace Example
         /// <summary>A monster of the given kind (Goblin, Orc, ...), hidden until a hero sees it.</summary>
         public static GameObject Monster(string kind, string name, Transform parent, Vector3 position, bool prefab = false)
         {
-            var figures = System.Array.Find(MonsterFigures, f => f.name == kind);
             GameObject monster = prefab ? Prefab(name) : New(name, parent, position);
             monster.transform.position = position;
+            Hidden(monster, Monster(monster, kind), monster.transform);
+            Add<EnemyAI>(monster);
+            return monster;
+        }
+
+        /// <summary>A monster's parts, with the figures of its kind; returns its model.</summary>
+        public static GameObject Monster(GameObject monster, string kind)
+        {
+            var figures = System.Array.Find(MonsterFigures, f => f.name == kind);
+            string name = monster.name;
             Box(monster, CollisionTest.ENEMY_LAYER_NAME, CellSize);
             GameObject model = Model(monster, "NormalizedModel");
             Add<NetworkIdentity>(monster);
@@ -140,15 +156,13 @@ namespace Example
             Add<CharacterHealth>(monster, "damageTakenAudioClips", new[] { Sound() });
             Add<EnemyDeathHandler>(monster, "enemyDeath", Sound());
             Add<EnemyController>(monster);
-            Add<EnemyAI>(monster);
             Add<EnemyAttacker>(monster);
             Add<CharacterMover>(monster);
             Add<AttackInteraction>(monster);
             Add<EnemyPitTrapDiceEffect>(monster);
             Add<SpellEffectSleep>(monster);
             Add<SpellEffectTempest>(monster);
-            Hidden(monster, model, monster.transform);
-            return monster;
+            return model;
         }
 
         /// <summary>Hides a room's piece until a hero can see one of its check points.</summary>

@@ -51,6 +51,51 @@ namespace Tests
             return game;
         }
 
+        public static GameObject Piece(string name)
+        {
+            return Engine.SceneObjects.First(go => go.name == name);
+        }
+
+        /// <summary>The Dwarf, the Elf and the Wizard fall; the Barbarian plays on alone (its next turn has begun).</summary>
+        public static void LoneBarbarian(Game game)
+        {
+            foreach (HeroType hero in new[] { HeroType.Dwarf, HeroType.Elf, HeroType.Wizard })
+            {
+                Hero(hero).GetComponent<HeroStats>().TakeDamage(10);
+            }
+            game.Run("click endTurnButton", "wait 3");
+        }
+
+        /// <summary>The hero strikes the monster down with eight attack dice it cannot defend against.</summary>
+        public static void Kill(Game game, HeroType heroType, string monster)
+        {
+            GameObject enemy = Piece(monster);
+            enemy.GetComponent<CharacterHealth>().ServerSetHealthInstant(1);
+            com.ixvoto.gameplay.combat.HeroAttacker attacker = Hero(heroType).GetComponent<com.ixvoto.gameplay.combat.HeroAttacker>();
+            attacker.StartCoroutine(attacker.RunServerAttackEnemyWorker(enemy, 8, 0));
+            game.Run("wait 1", "click attackDisplay.rollButton", "wait 12", "click attackDisplay.closeButton");
+        }
+
+        /// <summary>The hero rolls, steps off the stairway and back on; returns the title of the message it gets.</summary>
+        public static string StepBackOnStairway(Game game, string off, string back)
+        {
+            game.Run("click movementButton", "wait 2", $"cell {off}", "wait 2");
+            return StepOnto(game, back);
+        }
+
+        /// <summary>The hero (who has rolled, and left the stairway before) steps onto a cell; returns the title of the message it gets.</summary>
+        public static string StepOnto(Game game, string cell)
+        {
+            game.Run($"cell {cell}", "wait 1");
+            string title = game.Line("text messageTitleText");
+            return title == null ? null : title.Substring("text messageTitleText: ".Length);
+        }
+
+        public static int Gold(HeroType hero)
+        {
+            return PersistentGameState.HeroGold.TryGetValue(hero, out int gold) ? gold : -1;
+        }
+
         public static string Run(this Game game, params string[] commands)
         {
             return string.Concat(commands.Select(game.Execute));
