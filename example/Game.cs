@@ -75,6 +75,28 @@ namespace Example
             return game;
         }
 
+        /// <summary>Loads the options page as the menu scene holds it: the audio sliders, the background music and the version number.</summary>
+        public static Game StartOptions()
+        {
+            Engine.Reset();
+            Engine.LoadScene(() =>
+            {
+                New("eventSystem").AddComponent<EventSystem>();
+                GameObject sound = New("soundEffects");
+                Add<SoundEffectPlayer>(sound, "audioSource", sound.AddComponent<AudioSource>(), "defaultButtonClick", Sound());
+                GameObject music = New("backgroundMusic");
+                Add<BackgroundMusicVolumeControlled>(music, "musicSource", music.AddComponent<AudioSource>());
+                Transform canvas = New("canvas").transform;
+                GameObject options = New("audioOptions", canvas);
+                Add<com.ixvoto.menu.optionspage.AudioOptionsController>(options,
+                    "musicVolumeSlider", New("musicVolumeSlider", options.transform).AddComponent<Slider>(),
+                    "effectsVolumeSlider", New("effectsVolumeSlider", options.transform).AddComponent<Slider>());
+                GameObject version = New("versionNumber", canvas);
+                Add<VersionNumber>(version, "versionTextBoxes", new[] { New("versionText", version.transform).AddComponent<Text>() });
+            });
+            return new Game();
+        }
+
         private static HQNetworkPlayer StartHost()
         {
             NetworkManager manager = null;
@@ -316,6 +338,11 @@ namespace Example
             if (tiles.Length > 0)
             {
                 screen.AppendLine($"tiles {string.Join(" ", tiles)}");
+            }
+            foreach (AudioSource audio in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+            {
+                string played = audio.LastPlayed.clip == null ? string.Empty : $", last played at {Number(audio.LastPlayed.volume)}";
+                screen.AppendLine($"audio {audio.name}: volume {Number(audio.volume)}{played}");
             }
             if (Camera.main != null)
             {
