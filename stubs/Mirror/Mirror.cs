@@ -77,10 +77,6 @@ namespace Mirror
 
         public NetworkConnectionToClient connectionToClient { get; internal set; }
 
-        public bool isServer => spawned && NetworkServer.active;
-
-        public bool isClient => spawned && NetworkClient.active;
-
         public bool isLocalPlayer => NetworkClient.localPlayer == this;
 
         public bool hasAuthority => connectionToClient != null && connectionToClient == NetworkServer.localConnection;
@@ -93,29 +89,11 @@ namespace Mirror
                 NetworkServer.Each(this, nb => nb.OnStartAuthority());
             }
         }
-
-        public void RemoveClientAuthority()
-        {
-            bool had = hasAuthority;
-            connectionToClient = null;
-            if (had)
-            {
-                NetworkServer.Each(this, nb => nb.OnStopAuthority());
-            }
-        }
     }
 
     public abstract class NetworkBehaviour : MonoBehaviour
     {
         public NetworkIdentity netIdentity => GetComponentInParent<NetworkIdentity>();
-
-        public uint netId => netIdentity == null ? 0 : netIdentity.netId;
-
-        public bool isServer => netIdentity != null && netIdentity.isServer;
-
-        public bool isClient => netIdentity != null && netIdentity.isClient;
-
-        public bool isLocalPlayer => netIdentity != null && netIdentity.isLocalPlayer;
 
         public bool hasAuthority => netIdentity != null && netIdentity.hasAuthority;
 

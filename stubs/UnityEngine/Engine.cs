@@ -12,12 +12,6 @@ namespace UnityEngine
     {
         public static float deltaTime => Engine.Step;
 
-        public static float unscaledDeltaTime => Engine.Step;
-
-        public static float time => Engine.Now;
-
-        public static float unscaledTime => Engine.Now;
-
         public static int frameCount => Engine.Frame;
     }
 
@@ -434,8 +428,6 @@ namespace UnityEngine
         }
 
         internal static void Invoke(MonoBehaviour target, string method, float delay) => invokes.Add((target, method, Now + delay));
-
-        internal static void CancelInvoke(MonoBehaviour target) => invokes.RemoveAll(i => i.target == (object)target);
 
         private static void RunInvokes()
         {

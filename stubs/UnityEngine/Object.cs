@@ -43,8 +43,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
 
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-
         public static T Instantiate<T>(T original) where T : Object => Engine.Clone(original, null, null, null);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Clone(original, null, null, parent);
@@ -62,8 +60,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-
         public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
     }
 
@@ -91,8 +87,6 @@ namespace UnityEngine
         public int layer { get; set; }
 
         public string tag { get; set; } = "Untagged";
-
-        public GameObject gameObject => this;
 
         public bool activeSelf => activeSelfFlag;
 
@@ -127,21 +121,12 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            foreach (RequireComponent require in type.GetCustomAttributes<RequireComponent>(true))
-            {
-                if (GetComponent(require.m_Type) == null)
-                {
-                    AddComponent(require.m_Type);
-                }
-            }
             var component = (Component)Activator.CreateInstance(type, true);
             component.gameObjectRef = this;
             components.Add(component);
             Engine.Attach(component);
             return component;
         }
-
-        public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 
         public T GetComponent<T>() => Live<T>(this).FirstOrDefault();
 
@@ -211,8 +196,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => gameObjectRef.GetComponent<T>();
 
-        public Component GetComponent(Type type) => gameObjectRef.GetComponent(type);
-
         public T[] GetComponents<T>() => gameObjectRef.GetComponents<T>();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObjectRef.GetComponentInChildren<T>(includeInactive);
@@ -244,40 +227,15 @@ namespace UnityEngine
                 Engine.Refresh(this);
             }
         }
-
-        public bool isActiveAndEnabled => live;
     }
 
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.stopped = true;
-            }
-        }
-
         public void StopAllCoroutines() => Engine.StopCoroutines(this);
 
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
-
-        public void CancelInvoke() => Engine.CancelInvoke(this);
-
-        public static void print(object message) => Debug.Log(message);
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public Type m_Type;
-
-        public RequireComponent(Type requiredComponent)
-        {
-            m_Type = requiredComponent;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -289,8 +247,6 @@ namespace UnityEngine
     public sealed class CreateAssetMenuAttribute : Attribute
     {
         public string menuName { get; set; }
-        public string fileName { get; set; }
-        public int order { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -326,20 +282,12 @@ namespace UnityEngine
         public TextAreaAttribute()
         {
         }
-
-        public TextAreaAttribute(int minLines, int maxLines)
-        {
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class MultilineAttribute : Attribute
     {
         public MultilineAttribute()
-        {
-        }
-
-        public MultilineAttribute(int lines)
         {
         }
     }

@@ -27,8 +27,6 @@ namespace UnityEngine
             set => SetParent(value);
         }
 
-        public Transform root => parentTransform == null ? this : parentTransform.root;
-
         public int childCount => children.Count;
 
         public Vector3 position
@@ -42,18 +40,6 @@ namespace UnityEngine
             get => parentTransform == null ? localRotation : parentTransform.rotation * localRotation;
             set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
-
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
-
-        public Vector3 forward => rotation * Vector3.forward;
-
-        public Vector3 right => rotation * Vector3.right;
-
-        public Vector3 up => rotation * Vector3.up;
 
         public Transform GetChild(int index) => children[index];
 

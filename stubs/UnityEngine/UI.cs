@@ -21,10 +21,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => listeners.Add(call);
 
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-
-        public void RemoveAllListeners() => listeners.Clear();
-
         public void Invoke()
         {
             foreach (UnityAction listener in listeners.ToArray())
@@ -40,8 +36,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
 
         public void Invoke(T0 arg0)
         {
@@ -91,8 +85,6 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
         }
-
-        public Vector2 position { get; set; }
 
         public GameObject pointerEnter { get; set; }
 
@@ -189,8 +181,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(current);
             }
         }
-
-        public void SetValueWithoutNotify(float input) => current = Mathf.Clamp(input, minValue, maxValue);
     }
 }
 
