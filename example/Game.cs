@@ -94,6 +94,7 @@ namespace Example
                 GameObject version = New("versionNumber", canvas);
                 Add<VersionNumber>(version, "versionTextBoxes", new[] { New("versionText", version.transform).AddComponent<Text>() });
             });
+            Engine.RunFrame(); // the page as first shown: Start has read the saved volumes
             return new Game();
         }
 
