@@ -82,10 +82,7 @@ namespace Example
             Engine.LoadScene(() =>
             {
                 New("eventSystem").AddComponent<EventSystem>();
-                GameObject sound = New("soundEffects");
-                Add<SoundEffectPlayer>(sound, "audioSource", sound.AddComponent<AudioSource>(), "defaultButtonClick", Sound());
-                GameObject music = New("backgroundMusic");
-                Add<BackgroundMusicVolumeControlled>(music, "musicSource", music.AddComponent<AudioSource>());
+                Audio();
                 Transform canvas = New("canvas").transform;
                 GameObject options = New("audioOptions", canvas);
                 Add<com.ixvoto.menu.optionspage.AudioOptionsController>(options,
@@ -124,10 +121,7 @@ namespace Example
             Networked("spellDraft").AddComponent<HeroSpellDraftProxy>();
             New("inputProcessor").AddComponent<InputProcessor>();
             New("eventSystem").AddComponent<EventSystem>();
-            GameObject sound = New("soundEffects");
-            Add<SoundEffectPlayer>(sound, "audioSource", sound.AddComponent<AudioSource>(), "defaultButtonClick", Sound());
-            GameObject music = New("backgroundMusic");
-            Add<BackgroundMusicVolumeControlled>(music, "musicSource", music.AddComponent<AudioSource>());
+            Audio();
 
             GameObject cameraRig = New("cameraRig", null, new Vector3(12.5f, 0f, 8.5f));
             GameObject camera = New("mainCamera", cameraRig.transform, new Vector3(12.5f, 6f, 4.5f));
@@ -154,6 +148,15 @@ namespace Example
             Text("questName", canvas, Quest.GetQuestName());
             Text("questInstructions", canvas, Quest.GetQuestInstructions());
             Interface.Build(canvas);
+        }
+
+        // The sound effects player and the background music, as the menu and quest scenes both hold them.
+        private static void Audio()
+        {
+            GameObject sound = New("soundEffects");
+            Add<SoundEffectPlayer>(sound, "audioSource", sound.AddComponent<AudioSource>(), "defaultButtonClick", Sound());
+            GameObject music = New("backgroundMusic");
+            Add<BackgroundMusicVolumeControlled>(music, "musicSource", music.AddComponent<AudioSource>());
         }
 
         private static GameObject Networked(string name)

@@ -48,29 +48,17 @@ namespace Example
 
         public static void Set(object target, string fieldName, object value)
         {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    field.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new ArgumentException($"{target.GetType().Name} has no field {fieldName}");
+            Field(target, fieldName).SetValue(target, value);
         }
 
         public static T Get<T>(object target, string fieldName)
         {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    return (T)field.GetValue(target);
-                }
-            }
-            throw new ArgumentException($"{target.GetType().Name} has no field {fieldName}");
+            return (T)Field(target, fieldName).GetValue(target);
+        }
+
+        private static FieldInfo Field(object target, string fieldName)
+        {
+            return Resources.FindField(target.GetType(), fieldName) ?? throw new ArgumentException($"{target.GetType().Name} has no field {fieldName}");
         }
 
         /// <summary>A box collider on the named layer, centred on the object.</summary>

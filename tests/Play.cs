@@ -83,6 +83,21 @@ namespace Tests
             return StepOnto(game, back);
         }
 
+        /// <summary>The Barbarian, placed beside the stairway, rolls and steps onto it; returns the title of the message it gets.</summary>
+        public static string BarbarianStepsOntoStairway(Game game)
+        {
+            Hero(HeroType.Barbarian).transform.position = new Vector3(11, 0, 8);
+            game.Run("click movementButton", "wait 2");
+            return StepOnto(game, "12 8");
+        }
+
+        /// <summary>The Barbarian, placed on the cell, searches for treasure and closes the message it gets.</summary>
+        public static void BarbarianSearchesTreasureAt(Game game, Vector3 cell)
+        {
+            Hero(HeroType.Barbarian).transform.position = cell;
+            game.Run("click searchForTreasureButton", "wait 2", "click messageBox.closeButton");
+        }
+
         /// <summary>The hero (who has rolled, and left the stairway before) steps onto a cell; returns the title of the message it gets.</summary>
         public static string StepOnto(Game game, string cell)
         {

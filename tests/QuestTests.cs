@@ -107,9 +107,7 @@ namespace Tests
             Assert.DoesNotContain(Engine.SceneObjects, go => go.name == "Gargoyle Statue");
             Assert.Equal(new Vector3(3, 0, 7), Object.FindObjectsOfType<EnemyActor>().Single(monster => monster.EnemyName == "Gargoyle").transform.position);
 
-            barbarian.transform.position = new Vector3(11, 0, 8);
-            game.Run("click movementButton", "wait 2");
-            Assert.Equal("Exit Not Allowed", Play.StepOnto(game, "12 8"));
+            Assert.Equal("Exit Not Allowed", Play.BarbarianStepsOntoStairway(game));
             game.Run("click messageBox.closeButton", "click endTurnButton", "wait 2");
 
             game.Run("click searchForTreasureButton", "wait 2", "click messageBox.closeButton");
@@ -142,13 +140,10 @@ namespace Tests
             Play.LoneBarbarian(game);
             Assert.Equal("Exit Not Allowed", Play.StepBackOnStairway(game, "11 8", "12 8"));
             game.Run("click messageBox.closeButton", "click endTurnButton", "wait 3");
-            Play.Hero(HeroType.Barbarian).transform.position = new Vector3(2, 0, 16);
-            game.Run("click searchForTreasureButton", "wait 2", "click messageBox.closeButton");
+            Play.BarbarianSearchesTreasureAt(game, new Vector3(2, 0, 16));
 
             Assert.Equal("text BarbarianInventorySlot0Item: Potion of Healing", game.Line("text BarbarianInventorySlot0Item"));
-            Play.Hero(HeroType.Barbarian).transform.position = new Vector3(11, 0, 8);
-            game.Run("click movementButton", "wait 2");
-            Assert.Equal("Exit Dungeon?", Play.StepOnto(game, "12 8"));
+            Assert.Equal("Exit Dungeon?", Play.BarbarianStepsOntoStairway(game));
         }
 
         [Fact]
@@ -160,8 +155,7 @@ namespace Tests
             game.Run("click messageBox.closeButton", "click endTurnButton", "wait 3");
 
             Play.Piece("Fimir").transform.position = new Vector3(22, 0, 16);
-            Play.Hero(HeroType.Barbarian).transform.position = new Vector3(16, 0, 3);
-            game.Run("click searchForTreasureButton", "wait 2", "click messageBox.closeButton");
+            Play.BarbarianSearchesTreasureAt(game, new Vector3(16, 0, 3));
             Assert.Equal("text BarbarianGoldText: Gold: 144", game.Line("text BarbarianGoldText"));
 
             Play.Hero(HeroType.Barbarian).transform.position = new Vector3(11, 0, 8);

@@ -35,8 +35,7 @@ namespace Tests
         {
             var game = Play.Started("RaceAgainstTime");
             Play.LoneBarbarian(game);
-            Play.Hero(HeroType.Barbarian).transform.position = new Vector3(6, 0, 7);
-            game.Run("click searchForTreasureButton", "wait 2", "click messageBox.closeButton");
+            Play.BarbarianSearchesTreasureAt(game, new Vector3(6, 0, 7));
             Assert.Equal("text BarbarianGoldText: Gold: 200", game.Line("text BarbarianGoldText"));
 
             Play.Hero(HeroType.Barbarian).transform.position = new Vector3(10, 0, 8);
@@ -99,9 +98,7 @@ namespace Tests
             Assert.Equal("text messageTitleText: Gold Mine!", game.Line("text messageTitleText"));
             game.Run("click messageBox.closeButton");
 
-            Play.Hero(HeroType.Barbarian).transform.position = new Vector3(11, 0, 8);
-            game.Run("click movementButton", "wait 2");
-            Assert.Equal("Exit Dungeon?", Play.StepOnto(game, "12 8"));
+            Assert.Equal("Exit Dungeon?", Play.BarbarianStepsOntoStairway(game));
         }
 
         [Fact]
@@ -178,13 +175,10 @@ namespace Tests
             Assert.Equal("Exit Not Allowed", Play.StepBackOnStairway(game, "11 8", "12 8"));
             game.Run("click messageBox.closeButton", "click endTurnButton", "wait 3");
 
-            Play.Hero(HeroType.Barbarian).transform.position = new Vector3(22, 0, 2);
-            game.Run("click searchForTreasureButton", "wait 2", "click messageBox.closeButton");
+            Play.BarbarianSearchesTreasureAt(game, new Vector3(22, 0, 2));
             Assert.Equal("text BarbarianInventorySlot0Item: Spirit Blade", game.Line("text BarbarianInventorySlot0Item"));
 
-            Play.Hero(HeroType.Barbarian).transform.position = new Vector3(11, 0, 8);
-            game.Run("click movementButton", "wait 2");
-            Assert.Equal("Exit Dungeon?", Play.StepOnto(game, "12 8"));
+            Assert.Equal("Exit Dungeon?", Play.BarbarianStepsOntoStairway(game));
         }
 
         [Fact]

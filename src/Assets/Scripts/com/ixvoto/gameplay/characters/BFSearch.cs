@@ -76,7 +76,7 @@ namespace com.ixvoto.gameplay.characters
                 foreach (Vector3Int step in Steps)
                 {
                     Vector3Int next = cell + step;
-                    if (steps.ContainsKey(next) || !OnBoard(next)
+                    if (steps.ContainsKey(next) || !MapCell.IsOnBoard(next.x, next.z)
                         || CollisionTest.PathIntersects(cell, next, disallowPass) || CollisionTest.CellContains(next, disallowPass))
                     {
                         continue;
@@ -101,12 +101,6 @@ namespace com.ixvoto.gameplay.characters
                 path.Insert(0, cell.Value);
             }
             return path;
-        }
-
-        private static bool OnBoard(Vector3Int cell)
-        {
-            return cell.x >= GameMap.MinHorizontalCell && cell.x <= GameMap.MaxHorizontalCell
-                && cell.z >= GameMap.MinVerticalCell && cell.z <= GameMap.MaxVerticalCell;
         }
     }
 }

@@ -43,15 +43,16 @@ namespace com.ixvoto.gameplay.map
             return At(Horizontal + 1, Vertical);
         }
 
+        public static bool IsOnBoard(int horizontal, int vertical)
+        {
+            return horizontal >= GameMap.MinHorizontalCell && horizontal <= GameMap.MaxHorizontalCell
+                && vertical >= GameMap.MinVerticalCell && vertical <= GameMap.MaxVerticalCell;
+        }
+
         // A move off the board gives no cell.
         private static MapCell At(int horizontal, int vertical)
         {
-            if (horizontal < GameMap.MinHorizontalCell || horizontal > GameMap.MaxHorizontalCell
-                || vertical < GameMap.MinVerticalCell || vertical > GameMap.MaxVerticalCell)
-            {
-                return null;
-            }
-            return new MapCell(horizontal, vertical);
+            return IsOnBoard(horizontal, vertical) ? new MapCell(horizontal, vertical) : null;
         }
 
         public override bool Equals(object obj)
