@@ -1,4 +1,6 @@
 using System.Linq;
+using com.ixvoto.common.types;
+using com.ixvoto.gameplay.characters;
 using UnityEngine;
 using Xunit;
 
@@ -39,6 +41,23 @@ namespace Tests
 
             Assert.Equal("text attackerNameText: Skeleton", game.Line("text attackerNameText"));
             Assert.Equal("monster Goblin 15,10 body 1", game.Line("monster Goblin"));
+        }
+
+        [Fact]
+        public void WhenTheLastHeroFallsNoMonsterAttacksAFallenHeroAndTheQuestFails()
+        {
+            var game = Play.Started();
+            // The Wizard, who falls last, stands beside the skeleton in its room.
+            Play.Hero(HeroType.Wizard).transform.position = new Vector3(18, 0, 10);
+            CombatTests.Reveal("Skeleton", new Vector3(17, 0, 10));
+            foreach (HeroType hero in new[] { HeroType.Barbarian, HeroType.Dwarf, HeroType.Elf, HeroType.Wizard })
+            {
+                Play.Hero(hero).GetComponent<HeroStats>().TakeDamage(10);
+            }
+            game.Run("wait 0.2");
+
+            Assert.NotNull(game.Line("text missionFailedText"));
+            Assert.Null(game.Line("text attackerNameText"));
         }
 
         private static void EndHeroTurns(Example.Game game)

@@ -83,6 +83,7 @@ namespace com.ixvoto.gameplay.turnmanagement
             yield return StartCoroutine(ProcessEnemyTurns(enemies));
 
             // End the turn at the end of the enemy phase
+            yield return null; // a frame later, as above: the monsters may have yielded nothing
             EndTurn();
         }
 

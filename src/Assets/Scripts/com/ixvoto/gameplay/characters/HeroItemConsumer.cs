@@ -128,7 +128,7 @@ namespace com.ixvoto.gameplay.characters
                     yield return health.AdjustHealth(Random.Range(1, 7));
                     break;
                 case ConsumableItemType.PotionOfHealingHalf:
-                    yield return health.AdjustHealth((Random.Range(1, 7) + 1) / 2);
+                    yield return health.AdjustHealth(2);
                     break;
                 case ConsumableItemType.PotionOfStrength:
                     strengthPotionActive = true;
@@ -155,17 +155,20 @@ namespace com.ixvoto.gameplay.characters
             consumingItem = false;
         }
 
+        // The hero goes to its own spawn point on the stairway if no other hero stands there, else to another free one.
         [Server]
         private void ReturnToStairway()
         {
-            HeroSpawnPoint spawnPoint = FindObjectsOfType<HeroSpawnPoint>().FirstOrDefault(point => point.HeroType == GetComponent<HeroActor>().HeroType);
+            HeroSpawnPoint spawnPoint = FindObjectsOfType<HeroSpawnPoint>().OrderBy(point => point.HeroType != GetComponent<HeroActor>().HeroType)
+                .FirstOrDefault(point => !FindObjectsOfType<HeroActor>().Any(hero => hero.gameObject != gameObject
+                    && Vector3Int.RoundToInt(hero.transform.position) == Vector3Int.RoundToInt(point.transform.position)));
             if (spawnPoint != null)
             {
                 transform.position = spawnPoint.transform.position;
             }
         }
 
-        // The fallen hero comes back at its spawn point, with its player, and plays right after this hero.
+        // The fallen hero comes back on the stairway (as with the Ring of Return), with its player, and plays right after this hero.
         [Server]
         private void Revive(HeroType heroType)
         {
@@ -178,6 +181,7 @@ namespace com.ixvoto.gameplay.characters
             HeroActor revived = FindObjectsOfType<HeroActor>().FirstOrDefault(actor => actor.HeroType == heroType);
             if (revived != null)
             {
+                revived.GetComponent<HeroItemConsumer>().ReturnToStairway();
                 FindObjectOfType<TurnManager>().AddNextTurn(revived.gameObject);
             }
         }

@@ -48,9 +48,11 @@ namespace com.ixvoto.gameplay.combat
             return IsAdjacent(Cell(hero), new Vector3Int(cell.Horizontal, 0, cell.Vertical));
         }
 
+        // A fallen hero (0 body points) cannot be attacked.
         public static bool CanEnemyAttackHeroFrom(Vector3Int position, GameObject hero)
         {
-            return IsAdjacent(position, Cell(hero));
+            CharacterHealth health = hero.GetComponent<CharacterHealth>();
+            return (health == null || health.Health > 0) && IsAdjacent(position, Cell(hero));
         }
 
         public static bool EnemyToHeroSpellCastVisble(Vector3Int position, GameObject hero)
