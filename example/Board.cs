@@ -15,7 +15,7 @@ namespace Example
     /// <summary>
     /// The one board all quests are played on: 26 x 19 cells, walls between cells of different rooms as RoomManager
     /// lays them out, a door from each room to a corridor, the stairway, furniture, one trap of each kind, a secret
-    /// door and a few monsters. A quest's own pieces are added by <see cref="QuestPieces"/>.
+    /// door (neither in The Trial) and a few monsters. A quest's own pieces are added by <see cref="QuestPieces"/>.
     /// </summary>
     internal class Board
     {
@@ -32,12 +32,16 @@ namespace Example
         public Dictionary<int, Door> RoomDoors { get; } = new Dictionary<int, Door>();
 
         /// <param name="quest13Trap">Quest 13 (Quest for the Spirit Blade) has its own kind of falling-rock trap.</param>
-        public void Build(bool quest13Trap)
+        /// <param name="trapsAndSecretDoor">False for the first quest (The Trial), which has no traps or secret doors.</param>
+        public void Build(bool quest13Trap, bool trapsAndSecretDoor)
         {
             Root = New("board").transform;
             BuildWalls();
             BuildDoors();
-            SecretDoorBetween(SecretDoorRoomCell, SecretDoorCorridorCell);
+            if (trapsAndSecretDoor)
+            {
+                SecretDoorBetween(SecretDoorRoomCell, SecretDoorCorridorCell);
+            }
             foreach (Vector3Int cell in StairwayCells)
             {
                 Box(New("stairway", Root, cell), CollisionTest.STAIRWAY_LAYER_NAME, new Vector3(0.8f, 0.2f, 0.8f));
@@ -46,6 +50,18 @@ namespace Example
             Furniture("chest", new Vector3Int(17, 0, 1));
             Furniture("bookcase", new Vector3Int(24, 0, 13));
             Furniture("weaponsRack", new Vector3Int(11, 0, 17));
+            if (trapsAndSecretDoor)
+            {
+                Traps(quest13Trap);
+            }
+            Pieces.Monster("Goblin", "Goblin", Root, new Vector3Int(2, 0, 2));
+            Pieces.Monster("Orc", "Orc", Root, new Vector3Int(6, 0, 12));
+            Pieces.Monster("Fimir", "Fimir", Root, new Vector3Int(15, 0, 3));
+            Pieces.Monster("Skeleton", "Skeleton", Root, new Vector3Int(18, 0, 11));
+        }
+
+        private void Traps(bool quest13Trap)
+        {
             Trap<PitTrap>("pitTrap", new Vector3Int(15, 0, 11), CollisionTest.PIT_TRAP_LAYER_NAME, "pitTrapModel");
             Trap<SpearTrap>("spearTrap", new Vector3Int(9, 0, 8), CollisionTest.SPEAR_TRAP_LAYER_NAME, "spearTrapModel");
             if (quest13Trap)
@@ -56,10 +72,6 @@ namespace Example
             {
                 FallingRockTrap<FallingRockTrap>("fallingRockTrap", new Vector3Int(14, 0, 12));
             }
-            Pieces.Monster("Goblin", "Goblin", Root, new Vector3Int(2, 0, 2));
-            Pieces.Monster("Orc", "Orc", Root, new Vector3Int(6, 0, 12));
-            Pieces.Monster("Fimir", "Fimir", Root, new Vector3Int(15, 0, 3));
-            Pieces.Monster("Skeleton", "Skeleton", Root, new Vector3Int(18, 0, 11));
         }
 
         /// <summary>The wall segment between two side-adjacent cells, if there is one.</summary>
@@ -132,11 +144,11 @@ namespace Example
             return Add<Door>(door, "closedDoorModel", Model(door), "openDoorModel", openModel, "closedDoorBlocker", blocker);
         }
 
-        public SecretDoor SecretDoorBetween(Vector3Int roomCell, Vector3Int otherCell)
+        public SecretDoor SecretDoorBetween(Vector3Int roomCell, Vector3Int otherCell, string name = "secretDoor")
         {
-            Door door = Door("secretDoor", roomCell, otherCell);
+            Door door = Door(name, roomCell, otherCell);
             return Add<SecretDoor>(door.gameObject, "closedDoorModel", Get<GameObject>(door, "closedDoorModel"),
-                "closedDoorDoorCollider", door.transform.Find("secretDoorCollider").gameObject,
+                "closedDoorDoorCollider", door.transform.Find(name + "Collider").gameObject,
                 "doorScript", door, "searchTargets", new[] { New("searchTarget", door.transform, roomCell).transform },
                 "animationDuration", 0.5f, "piecePlacementSound", Sound());
         }

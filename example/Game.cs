@@ -114,7 +114,7 @@ namespace Example
             GameObject questObject = New("quest");
             questObject.AddComponent<NetworkIdentity>();
             Quest = (QuestBase)questObject.AddComponent(questType);
-            Set(Quest, "wanderingMonster", Pieces.Monster("Orc", "Wandering Monster", null, Vector3.zero, prefab: true));
+            Set(Quest, "wanderingMonster", Pieces.Monster("Orc", "Orc", null, Vector3.zero, prefab: true));
 
             Add<TurnManager>(Networked("turnManager"), "firstTurnDelay", 1f);
             Networked("enemyTurnManager").AddComponent<EnemyTurnManager>();
@@ -131,14 +131,16 @@ namespace Example
             cameraRig.AddComponent<CameraController>();
 
             Board = new Board();
-            Board.Build(Quest is com.ixvoto.quest.QuestfortheSpiritBlade);
+            Board.Build(Quest is com.ixvoto.quest.QuestfortheSpiritBlade, !(Quest is com.ixvoto.quest.TheTrial));
             GameObject movementTile = Pieces.MovementTilePrefab();
             HeroType[] heroTypes = HeroTypeUtils.GetNormalCharacterTypes().ToArray();
             GameObject[] heroPrefabs = heroTypes.Select(type => Pieces.HeroPrefab(type, movementTile)).ToArray();
             QuestPieces.Add(Quest, Board, heroPrefabs, movementTile);
+            // The heroes start on the stairway, but in Legacy of the Orc Warlord, where they escape from their cell (room 4).
+            Vector3Int[] spawnCells = Quest is com.ixvoto.quest.LegacyoftheOrcWarlord ? RoomManager.RoomToPositions(4) : Board.StairwayCells;
             for (int i = 0; i < heroTypes.Length; i++)
             {
-                GameObject spawnPoint = New("spawnPoint" + heroTypes[i], Board.Root, Board.StairwayCells[i]);
+                GameObject spawnPoint = New("spawnPoint" + heroTypes[i], Board.Root, spawnCells[i]);
                 spawnPoint.AddComponent<NetworkIdentity>();
                 Add<HeroSpawnPoint>(spawnPoint, "heroType", heroTypes[i], "barbarianPrefab", heroPrefabs[0], "dwarfPrefab", heroPrefabs[1],
                     "elfPrefab", heroPrefabs[2], "wizardPrefab", heroPrefabs[3]);
@@ -196,7 +198,10 @@ namespace Example
                 case "slider":
                     return SetSlider(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));
                 case "key":
-                    KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1]);
+                    if (!Enum.TryParse(words[1], out KeyCode key))
+                    {
+                        return $"unknown key: {words[1]}\n";
+                    }
                     Input.HoldKey(key, true);
                     Engine.Run(float.Parse(words[2], CultureInfo.InvariantCulture));
                     Input.HoldKey(key, false);

@@ -81,13 +81,14 @@ namespace Example
 
         private static void MelarsMaze(QuestBase quest, Board board)
         {
-            // Melar's throne in room 12: it slides north off the alcove wall, which opens on a secret door.
-            GameObject throne = board.Furniture("throne", new Vector3Int(2, 0, 13));
-            GameObject throneWall = New("throneWall", board.Root, new Vector3(2, 0, 14));
+            // Melar's throne in room 12 stands before a secret door to the corridor south; it slides north onto the
+            // cell of its alcove wall, which falls, and the door is free.
+            GameObject throne = board.Furniture("throne", new Vector3Int(3, 0, 10));
+            GameObject throneWall = New("throneWall", board.Root, new Vector3(3, 0, 11));
             Box(throneWall, CollisionTest.WALL_LAYER_NAME, new Vector3(1f, 2f, 1f));
             Set(quest, "throne", throne);
             Set(quest, "throneWall", throneWall);
-            Set(quest, "secretDoorE", board.SecretDoorBetween(new Vector3Int(2, 0, 14), new Vector3Int(2, 0, 15)));
+            Set(quest, "secretDoorE", board.SecretDoorBetween(new Vector3Int(3, 0, 10), new Vector3Int(3, 0, 9), "melarsSecretDoor"));
             Set(quest, "gargoyleObject", board.Furniture("Gargoyle Statue", new Vector3Int(3, 0, 7)));
             Set(quest, "liveGargoyle", Pieces.Monster("Gargoyle", "Gargoyle", null, Vector3.zero, prefab: true));
             Set(quest, "gargoyleDoors", new[] { board.RoomDoors[3], board.RoomDoors[4] });

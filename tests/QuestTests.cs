@@ -123,8 +123,8 @@ namespace Tests
             Play.Hero(HeroType.Barbarian).transform.position = new Vector3(2, 0, 11);
             game.Run("click searchForTreasureButton", "wait 6");
 
-            Assert.Equal(new Vector3(2, 0, 14), Play.Piece("throne").transform.position);
-            Assert.Equal("door secretDoor 2,14.5 closed", game.Screen().First(line => line.StartsWith("door secretDoor 2,")));
+            Assert.Equal(new Vector3(3, 0, 11), Play.Piece("throne").transform.position);
+            Assert.Equal("door melarsSecretDoor 3,9.5 closed", game.Line("door melarsSecretDoor"));
         }
 
         [Fact]
@@ -138,7 +138,7 @@ namespace Tests
             Assert.All(Play.Hero(HeroType.Wizard).GetComponent<SpellInventory>().SpellStatuses.Values, Assert.True);
 
             Play.LoneBarbarian(game);
-            Assert.Equal("Exit Not Allowed", Play.StepBackOnStairway(game, "11 8", "12 8"));
+            Assert.Equal("Exit Not Allowed", Play.BarbarianStepsOntoStairway(game));
             game.Run("click messageBox.closeButton", "click endTurnButton", "wait 3");
             Play.BarbarianSearchesTreasureAt(game, new Vector3(2, 0, 16));
 

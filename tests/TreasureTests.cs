@@ -50,8 +50,8 @@ namespace Tests
             Search(game);
             game.Run("click treasureSearch.closeButton", "wait 7");
 
-            Assert.Equal("monster Wandering Monster 11,8 body 1", game.Line("monster Wandering Monster"));
-            Assert.Equal("text attackerNameText: Wandering Monster", game.Line("text attackerNameText"));
+            Assert.Equal("monster Orc 11,8 body 1", game.Line("monster Orc"));
+            Assert.Equal("text attackerNameText: Orc", game.Line("text attackerNameText"));
             Assert.Equal("text defenderNameText: Barbarian", game.Line("text defenderNameText"));
         }
 
