@@ -127,7 +127,10 @@ namespace com.ixvoto.gameplay.characters
                 {    
                     int damageAmount = heroAttackRoll.HeroAttackDamage - enemyDefendRoll.EnemyDefendDamage;
                     RpcEnemyTakeDamage(damageAmount);
-                    enemyActor.GetComponent<EnemyStats>().TakeDamage(damageAmount);
+                    if (enemyActor.GetComponent<EnemyStats>() != null)
+                    {
+                        enemyActor.GetComponent<EnemyStats>().TakeDamage(damageAmount);
+                    }
                 }
 
                 enemyDefendRoll = null;

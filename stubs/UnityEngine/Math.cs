@@ -231,6 +231,7 @@ namespace UnityEngine
         public static float Max(float a, float b) => Math.Max(a, b);
 
         public static float Abs(float f) => Math.Abs(f);
+        public static int Abs(int value) => Math.Abs(value);
 
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
 

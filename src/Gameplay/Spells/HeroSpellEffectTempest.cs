@@ -44,10 +44,10 @@ namespace com.ixvoto.gameplay.spells
             {
                 // Players turn: remove spell and end turn
                 spellActive = false;
-                var heroTurnManager = GetComponent<HeroTurnManager>();
-                if (heroTurnManager != null)
+                var turnManager = FindObjectOfType<TurnManager>();
+                if (turnManager != null)
                 {
-                    heroTurnManager.CmdEndTurn();
+                    turnManager.EndHeroTurn(gameObject);
                 }
             }
         }

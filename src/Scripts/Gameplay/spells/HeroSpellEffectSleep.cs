@@ -98,10 +98,10 @@ namespace com.ixvoto.gameplay.spells
             else
             {
                 // If 6 was NOT rolled, then break out of the turn without doing anything
-                var heroTurnManager = GetComponent<HeroTurnManager>();
-                if (heroTurnManager != null)
+                var turnManager = FindObjectOfType<TurnManager>();
+                if (turnManager != null)
                 {
-                    heroTurnManager.CmdEndTurn();
+                    turnManager.EndHeroTurn(gameObject);
                 }
             }
 

@@ -145,12 +145,11 @@ namespace com.ixvoto.gameplay.turnmanagement
 
             EndHeroTurn(hero);
 
-            foreach(GameTurn t in turns)
+            foreach(GameTurn t in turns.ToList())
             {
                 if(t.IsPlayerTurn && t.HeroGameObject == hero)
                 {
                     turns.Remove(t);
-                    return;
                 }
             }
         }

@@ -86,9 +86,9 @@ namespace com.ixvoto.gameplay.characters
         private void CmdMove(Vector3Int[] path)
         {
             var remainingSteps = GetMovementRemainingTurnValidator.GetMovementStepsRemaining(gameObject);
-            if (remainingSteps <= 0)
+            if (remainingSteps <= 0 || !GetMovementRemainingTurnValidator.IsPathWithinMovement(gameObject, path, remainingSteps))
             {
-                // The character got into the command bus, but doesn't actually have moves remaining.
+                // The character got into the command bus, but doesn't actually have moves remaining (or not this many).
                 RpcEndIsBusy();
                 return;
             }

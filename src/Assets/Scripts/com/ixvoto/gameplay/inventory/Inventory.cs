@@ -56,6 +56,18 @@ namespace com.ixvoto.gameplay.inventory
             }
         }
 
+        [Command]
+        public void CmdAddItem(string itemID)
+        {
+            AddItem(InventoryItem.GetFromID(itemID));
+        }
+
+        [Command]
+        public void CmdRemoveItem(string itemID)
+        {
+            RemoveItem(InventoryItem.GetFromID(itemID));
+        }
+
         public IEnumerable<InventoryItem> GetAllItems()
         {
             return itemIDs.Select(InventoryItem.GetFromID).ToList();

@@ -39,7 +39,7 @@ namespace com.ixvoto.gameplay.inventory
 
         public void RemoveItems(int number)
         {
-            inventory.RemoveItem(GetItem());
+            inventory.CmdRemoveItem(GetItem().GetItemID());
         }
 
         public int MaxAcceptable(InventoryItem item)
@@ -49,7 +49,7 @@ namespace com.ixvoto.gameplay.inventory
 
         public void AddItems(InventoryItem item, int number)
         {
-            inventory.AddItem(item);
+            inventory.CmdAddItem(item.GetItemID());
         }
 
         public bool AllowDragFrom(IDragSource<InventoryItem> source)

@@ -57,9 +57,9 @@ namespace com.ixvoto.gameplay.movement
         private void CmdMove(Vector3Int[] path, bool jumpingTrap, bool disarmingTrap)
         {
             var stepsRemaining = GetMovementRemainingTurnValidator.GetMovementStepsRemaining(this.gameObject);
-            if (stepsRemaining <= 0)
+            if (stepsRemaining <= 0 || !GetMovementRemainingTurnValidator.IsPathWithinMovement(gameObject, path, stepsRemaining))
             {
-                // do not allow player to change target cell if they have no movement remaining
+                // do not allow player to change target cell if they have no movement remaining, or to go beyond it
                 RpcEndIsBusy();
                 return;
             }

@@ -73,5 +73,26 @@ namespace com.ixvoto.gameplay.turnmanagement.turnvalidators
 
             return movementRemaining;
         }
+
+        /// <summary>
+        /// Whether a path sent for the hero goes by side steps from its cell (a move between stairway cells is free)
+        /// and takes no more steps than it has remaining.
+        /// </summary>
+        public static bool IsPathWithinMovement(GameObject hero, Vector3Int[] path, int stepsRemaining)
+        {
+            Vector3Int from = Vector3Int.RoundToInt(hero.transform.position);
+            foreach (Vector3Int to in path)
+            {
+                int dx = Mathf.Abs(to.x - from.x);
+                int dz = Mathf.Abs(to.z - from.z);
+                bool freeStep = dx <= 1 && dz <= 1 && CollisionTest.CellContains(from, "Stairway") && CollisionTest.CellContains(to, "Stairway");
+                if (!freeStep && (dx + dz != 1 || --stepsRemaining < 0))
+                {
+                    return false;
+                }
+                from = to;
+            }
+            return true;
+        }
     }
 }

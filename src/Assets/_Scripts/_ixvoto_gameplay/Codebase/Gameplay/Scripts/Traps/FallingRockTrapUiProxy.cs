@@ -114,7 +114,7 @@ namespace com.ixvoto.gameplay.traps
 
         private void DestroyTrap()
         {
-            if (destroyTrapObj != null)
+            if (destroyTrapObj != null && destroyTrapObj.GetComponent<FallingRockTrapQuest13>() != null)
             {
                 NetworkServer.Destroy(destroyTrapObj);
                 destroyTrapObj = null;
