@@ -50,6 +50,7 @@ namespace com.ixvoto.gameplay
 
         private void Update()
         {
+            PinchToZoom();
         }
 
         #endregion Mono Behaviors
@@ -111,6 +112,7 @@ namespace com.ixvoto.gameplay
                 yield return new WaitForEndOfFrame();
                 timePassed += Time.deltaTime;
             } while(timePassed < totalTimeToScroll);
+            transform.position = targetPosition;
         }
 
         private bool HandleKeyboard()

@@ -82,6 +82,14 @@ namespace com.ixvoto.gameplay.inventory
         }
 
 
+        private void OnDestroy()
+        {
+            if (currentHero != null)
+            {
+                currentHero.ClientEquipmentUpdated -= RedrawUi;
+            }
+        }
+
         internal void SetHero(HeroActor hero)
         {
             // stop listening

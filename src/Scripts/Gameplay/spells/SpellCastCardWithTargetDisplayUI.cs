@@ -69,6 +69,7 @@ namespace com.ixvoto.gameplay.spells
 
         private void CreateCharacterModel(GameObject characterObject)
         {
+            DestroyCharacterModel();
             var normalizedModel = GetModelGameObject(characterObject);
             modelClone = normalizedModel.InstantiateAtPosition(modelPos);
         }

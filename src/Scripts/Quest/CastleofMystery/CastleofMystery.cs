@@ -194,8 +194,8 @@ namespace com.ixvoto.quest
                 if (Vector3Int.RoundToInt(cell.gameObject.transform.position) == newPosition)
                 {
                     // Send a feedback message and cancel the move
-                    RpcMessageBox("Invalid Move", "You are unable to leave the room on the same turn in\n" +
-                                              "which you entered it.");
+                    FindObjectOfType<MessageBoxUI>().ShowMessage("Invalid Move", "You are unable to leave the room on the same turn in\n" +
+                                              "which you entered it.", MessageBoxUI.MessageBoxType.Close, (answer) => { });
                     return new PremovementHeroCheckResults
                     {
                         Type = PremovementHeroCheckResultsType.DisallowMovement

@@ -18,6 +18,10 @@ namespace com.ixvoto.gameplay.traps
         [Server]
         public override void ServerDisplaySearched()
         {
+            if (isTriggered)
+            {
+                return;
+            }
             RpcDisplaySearched();
         }
 

@@ -68,7 +68,7 @@ namespace com.ixvoto.gameplay.turnmanagement
             if (turn.IsPlayerTurn && turn.HeroGameObject == gameObject)
             {
                 ClearEvents();
-                turnEvents.Add(new TurnStartEvent());
+                AddEvent(new TurnStartEvent());
             }
         }
 

@@ -51,7 +51,6 @@ namespace com.ixvoto.gameplay.movement
             heroMovement = this.GetComponent<HeroMovement>();
         }
 
-        [ClientCallback]
         void OnEnable()
         {
             HeroTurnManager.ClientTurnStarted += HandleClientTurnStarted;
@@ -61,7 +60,6 @@ namespace com.ixvoto.gameplay.movement
             HeroDoorOpener.ServerDoorOpened += HandleServerHeroOpenedDoor;
         }
 
-        [ClientCallback]
         void OnDisable()
         {
             HeroTurnManager.ClientTurnStarted -= HandleClientTurnStarted;
@@ -107,6 +105,14 @@ namespace com.ixvoto.gameplay.movement
 
             // Create a container object to store our instantiated selectors
             movementTriggerTilesParent = new GameObject("Movement Triggers - " + gameObject.name);
+        }
+
+        void OnDestroy()
+        {
+            if (movementTriggerTilesParent != null)
+            {
+                Destroy(movementTriggerTilesParent);
+            }
         }
 
         public void MoverHovered(Vector3Int pos)

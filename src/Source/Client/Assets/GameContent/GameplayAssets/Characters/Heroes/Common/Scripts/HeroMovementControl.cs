@@ -48,7 +48,6 @@ namespace com.ixvoto.gameplay.characters
 			heroMovement = GetComponent<HeroMovement>();
 		}
 		
-		[ClientCallback]
 		private void OnEnable()
 		{
 			HeroTurnManager.ClientTurnStarted += HandleClientTurnStarted;
@@ -61,7 +60,6 @@ namespace com.ixvoto.gameplay.characters
 			HeroDoorOpener.ServerDoorOpened += HandleServerHeroOpenedDoor;
 		}
 
-		[ClientCallback]
 		private void OnDisable()
 		{
 			HeroTurnManager.ClientTurnStarted -= HandleClientTurnStarted;
@@ -97,6 +95,14 @@ namespace com.ixvoto.gameplay.characters
 		public override void OnStartAuthority() {
 			base.OnStartAuthority();
 			movementTriggerTilesParent = new GameObject("Movement Triggers - " + gameObject.name);
+		}
+
+		private void OnDestroy()
+		{
+			if (movementTriggerTilesParent != null)
+			{
+				Destroy(movementTriggerTilesParent);
+			}
 		}
 
 		public void MoverHovered(Vector3Int pos)
