@@ -295,6 +295,7 @@ namespace com.ixvoto.gameplay.movement
         void CleanupUI()
         {
             ClearMovementTriggerTiles();
+            forceRefresh = true;
         }
 
         [ClientAttribute]

@@ -283,6 +283,7 @@ namespace com.ixvoto.gameplay.characters
 		private void CleanupUI()
 		{
 			ClearMovementTriggerTiles();
+			forceRefresh = true;
 		}
 
 		[Client]
