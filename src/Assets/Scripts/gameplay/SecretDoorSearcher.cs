@@ -45,7 +45,7 @@ namespace com.ixvoto.gameplay {
             var sDoors = FindObjectsOfType<SecretDoor>();
             foreach(var sDoor in sDoors) {
                 if(!sDoor.IsFound) {
-                    foreach(var location in sDoor.SearchTargts) {
+                    foreach(var location in sDoor.SearchTargets) {
                         var doorPosition = Vector3Int.RoundToInt(location.position);
                         var doorRoom = RoomManager.LocationToRoom(doorPosition);
                         if(doorRoom == heroRoom) {

@@ -55,7 +55,7 @@ namespace com.ixvoto.gameplay.combat
             return (health == null || health.Health > 0) && IsAdjacent(position, Cell(hero));
         }
 
-        public static bool EnemyToHeroSpellCastVisble(Vector3Int position, GameObject hero)
+        public static bool EnemyToHeroSpellCastVisible(Vector3Int position, GameObject hero)
         {
             return InSight(position, hero);
         }

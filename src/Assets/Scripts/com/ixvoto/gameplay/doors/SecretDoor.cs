@@ -26,7 +26,7 @@ namespace com.ixvoto.gameplay.doors
 
         private SoundEffectPlayer soundEffectPlayer;
 
-        public Transform[] SearchTargts => searchTargets;
+        public Transform[] SearchTargets => searchTargets;
         public bool IsFound { get; private set; }
 
         private void Awake()

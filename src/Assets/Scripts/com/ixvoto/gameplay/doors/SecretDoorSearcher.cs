@@ -59,7 +59,7 @@ namespace com.ixvoto.gameplay.doors
                 if (door.IsFound)
                     continue;
 
-                foreach (Transform target in door.SearchTargts)
+                foreach (Transform target in door.SearchTargets)
                 {
                     Vector3Int doorPosition = Vector3Int.RoundToInt(target.position);
                     int endingRoom = RoomManager.LocationToRoom(doorPosition);

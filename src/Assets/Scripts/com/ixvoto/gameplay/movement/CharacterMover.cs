@@ -104,12 +104,12 @@ namespace com.ixvoto.gameplay.movement
         }
 
         [ClientRpc]
-        public void RpcFocusCamera(Vector3 postition)
+        public void RpcFocusCamera(Vector3 position)
         {
-            CameraController cc = FindObjectOfType<CameraController>();
-            if (cc != null)
+            CameraController cameraController = FindObjectOfType<CameraController>();
+            if (cameraController != null)
             {
-                StartCoroutine(cc.MoveCameraFocusTo(postition));
+                StartCoroutine(cameraController.MoveCameraFocusTo(position));
             }
         }
 

@@ -154,7 +154,7 @@ namespace com.ixvoto.gameplay.movement
             };
             foreach(HeroActor hero in heroes) {
                 float heroFactor = 0;
-                if(AttackLogic.EnemyToHeroSpellCastVisble(new Vector3Int(cell.Horizontal, 0 , cell.Vertical), hero.gameObject))
+                if(AttackLogic.EnemyToHeroSpellCastVisible(new Vector3Int(cell.Horizontal, 0 , cell.Vertical), hero.gameObject))
                 {
                     var heroBodyPointsComponent = hero.GetComponent<HeroBodyPoints>();
                     if(heroBodyPointsComponent == null){

@@ -120,7 +120,7 @@ namespace com.ixvoto.gameplay.movement
             selectedMovementSelector = pos;
         }
 
-        [ClientAttribute]
+        [Client]
         public void MoverSelected(Vector3Int pos)
         {
             if (lastPath == null)
@@ -145,7 +145,7 @@ namespace com.ixvoto.gameplay.movement
             // CLEANUP UI HANDLED IN UPDATE.
         }
 
-        [ClientAttribute]
+        [Client]
         bool CellContainsTriggeredPitTrap(Vector3Int pos)
         {
             if(CollisionTest.CellContains(pos, CollisionTest.TRIGGERABLE_TRAP_ARRAY, out Collider collider))
@@ -161,7 +161,7 @@ namespace com.ixvoto.gameplay.movement
             return false;
         }
 
-        [ClientAttribute]
+        [Client]
         IEnumerator ProcessMovement(Vector3Int pos)
         {
             _cancelMovement = false;
@@ -212,7 +212,7 @@ namespace com.ixvoto.gameplay.movement
             selectedMovementSelector = new Vector3Int { x = -1, y = -1, z = -1 };
         }
 
-        [ClientAttribute]
+        [Client]
         void UpdateMovementTiles()
         {
             Vector3Int movementPosition = Vector3Int.RoundToInt(transform.position);
@@ -264,7 +264,7 @@ namespace com.ixvoto.gameplay.movement
             }
         }
 
-        [ClientAttribute]
+        [Client]
         void CreateNewMovementTriggerTiles()
         {
             ClearMovementTriggerTiles();
@@ -291,14 +291,14 @@ namespace com.ixvoto.gameplay.movement
             return mover;
         }
 
-        [ClientAttribute]
+        [Client]
         void CleanupUI()
         {
             ClearMovementTriggerTiles();
             forceRefresh = true;
         }
 
-        [ClientAttribute]
+        [Client]
         void ClearMovementTriggerTiles()
         {
             movementSelectorMap.Clear();
@@ -312,7 +312,7 @@ namespace com.ixvoto.gameplay.movement
             }
         }
 
-        [ClientAttribute]
+        [Client]
         void HandleClientControllerBusyChanged(HeroController sender, bool isBusy)
         {
             if (sender.GetComponent<HeroActor>() == this.GetComponent<HeroActor>())
@@ -321,7 +321,7 @@ namespace com.ixvoto.gameplay.movement
             }
         }
 
-        [ClientAttribute]
+        [Client]
         void HeroTurnEvents_ClientEventsUpdated(HeroTurnEvents sender)
        {
             if (sender.gameObject == gameObject)
@@ -330,7 +330,7 @@ namespace com.ixvoto.gameplay.movement
             }
         }
 
-        [ClientAttribute]
+        [Client]
         void HandleClientTurnStarted(HeroTurnManager sender)
         {
             if (sender.GetComponent<HeroActor>() == this.GetComponent<HeroActor>())
@@ -339,7 +339,7 @@ namespace com.ixvoto.gameplay.movement
             }
         }
 
-        [ClientAttribute]
+        [Client]
         void HandleClientTurnEnded(HeroTurnManager sender)
         {
             if (sender.GetComponent<HeroActor>() == this.GetComponent<HeroActor>())
@@ -348,7 +348,7 @@ namespace com.ixvoto.gameplay.movement
             }
         }
 
-        [ServerAttribute]
+        [Server]
         void HandleServerHeroOpenedDoor(HeroDoorOpener sender, Door door)
         {
             if (sender.GetComponent<HeroActor>() == this.GetComponent<HeroActor>())
@@ -357,7 +357,7 @@ namespace com.ixvoto.gameplay.movement
             }
         }
 
-        [ClientAttribute]
+        [Client]
         public void ForceRefresh()
         {
             forceRefresh = true;
