@@ -41,9 +41,9 @@ namespace com.ixvoto.gameplay.inventory
             dragFromHero = heroInventorySlot.GetHero();
             if (dragFromHero == null) return false;
 
-            HeroActor ha = dragFromHero.GetComponent<HeroActor>();
-            if (ha == null) return false;
-            if (ha.hasAuthority == false) return false;
+            HeroActor heroActor = dragFromHero.GetComponent<HeroActor>();
+            if (heroActor == null) return false;
+            if (heroActor.hasAuthority == false) return false;
 
             var turnManager = FindObjectOfType<TurnManager>();
             if (turnManager == null) return false;

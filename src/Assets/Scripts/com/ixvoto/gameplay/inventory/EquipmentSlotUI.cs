@@ -21,8 +21,8 @@ namespace com.ixvoto.gameplay.inventory
         public int MaxAcceptable(InventoryItem item)
         {
             if (currentHero == null) return 0;
-            HeroType ht = currentHero.GetComponent<HeroActor>().HeroType;
-            var isWizard = ht == HeroType.Wizard;
+            HeroType heroType = currentHero.GetComponent<HeroActor>().HeroType;
+            var isWizard = heroType == HeroType.Wizard;
             EquipableItem equipableItem = item as EquipableItem;
             if (equipableItem == null) return 0;
             if (equipableItem.GetAllowedEquipLocation() != equipLocation) return 0;

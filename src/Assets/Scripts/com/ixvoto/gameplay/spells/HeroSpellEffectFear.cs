@@ -142,7 +142,7 @@ namespace com.ixvoto.gameplay.spells
                 return currentDice;
             }
 
-            if (updatePhase == 3)
+            if (updatePhase == HeroAttackDice.ATTACK_DICE_MODIFIER_PHASE_FINAL)
             {
                 currentDice = 1;
             }

@@ -161,7 +161,7 @@ namespace com.ixvoto.gameplay.spells
                 return currentDice;
             }
             
-            if (updatePhase == 3)
+            if (updatePhase == HeroAttackDice.ATTACK_DICE_MODIFIER_PHASE_FINAL)
             {
                 // Reduce the dice to 0
                 currentDice = 0;
@@ -180,7 +180,7 @@ namespace com.ixvoto.gameplay.spells
                 return currentDice;
             }
             
-            if (updatePhase == 3)
+            if (updatePhase == HeroMovementDice.MOVEMENT_DICE_MODIFIER_PHASE_FINAL)
             {
                 // Reduce the dice to 0
                 currentDice = 0;
@@ -204,7 +204,7 @@ namespace com.ixvoto.gameplay.spells
                 return currentDice;
             }
             
-            if (updatePhase == 3)
+            if (updatePhase == HeroDefendDice.DEFEND_DICE_MODIFIER_PHASE_FINAL)
             {
                 // Reduce the dice to 0
                 currentDice = 0;

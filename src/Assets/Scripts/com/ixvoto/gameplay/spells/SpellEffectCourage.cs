@@ -122,7 +122,7 @@ namespace com.ixvoto.gameplay.spells
             }
 
             // The summing up the dice, add +2 to dice
-            if (updatePhase == 1)
+            if (updatePhase == HeroAttackDice.ATTACK_DICE_MODIFIER_PHASE_ADDSUB)
             {
                 isBuffed = true;
                 return currentDice + 2;

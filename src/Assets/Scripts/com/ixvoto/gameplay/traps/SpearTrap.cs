@@ -40,13 +40,13 @@ namespace com.ixvoto.gameplay.traps
             {
                 yield break;
             }
-            Color orignialColor = modelMesh.material.color;
+            Color originalColor = modelMesh.material.color;
             for (int blinkTimes = 0; blinkTimes < blinkCount; ++blinkTimes)
             {
-                modelMesh.material.color = blinkTimes % 2 == 0 ? orignialColor : spearTrapBlinkColor;
+                modelMesh.material.color = blinkTimes % 2 == 0 ? originalColor : spearTrapBlinkColor;
                 yield return new WaitForSeconds(blinkDelaySeconds);
             }
-            modelMesh.material.color = orignialColor;
+            modelMesh.material.color = originalColor;
             spearTrapModel.SetActive(false);
         }
 
