@@ -49,10 +49,6 @@ namespace com.ixvoto.quest {
 
         [Server]
         public override void HeroKilledEnemy(GameObject hero, GameObject enemy) {
-            if (!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.quest.BarakTorBarrowoftheWitchLord::HeroKilledEnemy(UnityEngine.GameObject,UnityEngine.GameObject)' called when server was not active");
-                return;
-            }
             if (enemy.name == "Zombie - Star of the West") {
                 Debug.Log("Adding the star of the west to inventory of " + hero.name);
                 RpcMessageBox("Star of the West", "Upon killing the Zombie you find the Star of the West was\nin its hand. Now, you must return this artifact to safety.");
@@ -64,10 +60,6 @@ namespace com.ixvoto.quest {
 
         [Server]
         private void RegisterTreasureCells() {
-            if (!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.quest.BarakTorBarrowoftheWitchLord::RegisterTreasureCells()' called when server was not active");
-                return;
-            }
             this.specialTreasureRooms.Add(1, new QuestRoomSpecialTreasure() { Quest = this, TreasureSearchHandler = this.TreasureRoomAHandler });
         }
 
@@ -85,11 +77,6 @@ namespace com.ixvoto.quest {
 
         [Client]
         public override QuestBase.PremovementHeroCheckResults PremovementHeroCheck(HeroActor heroActor, Vector3Int initialPosition, Vector3Int newPosition) {
-            if (!NetworkClient.active) {
-                Debug.LogWarning("[Client] function 'com.ixvoto.quest.common.QuestBase/PremovementHeroCheckResults com.ixvoto.quest.BarakTorBarrowoftheWitchLord::PremovementHeroCheck(com.ixvoto.gameplay.characters.HeroActor,UnityEngine.Vector3Int,UnityEngine.Vector3Int)' called when client was not active");
-                return default(QuestBase.PremovementHeroCheckResults);
-            }
-
             QuestBase.PremovementHeroCheckResults? earlyReturnResult = this.CheckStairwayExitAttempt(heroActor, initialPosition, newPosition, (HeroActor hero) => { return starFound; }, "Quest requirements have not been completed.\n\nYou must seek out the Star of the West.");
             if (null != earlyReturnResult) {
                 return (QuestBase.PremovementHeroCheckResults)earlyReturnResult;
@@ -103,11 +90,6 @@ namespace com.ixvoto.quest {
 
         [Server]
         public override QuestBase.ActorEnterCellFeedback ActorEnteredCell(GameObject actorObject, Vector3Int actorPos) {
-            if (!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'com.ixvoto.quest.common.QuestBase/ActorEnterCellFeedback com.ixvoto.quest.BarakTorBarrowoftheWitchLord::ActorEnteredCell(UnityEngine.GameObject,UnityEngine.Vector3Int)' called when server was not active");
-                return default(QuestBase.ActorEnterCellFeedback);
-            }
-
             this.CheckCollapseCell(actorObject, actorPos);
             this.CheckReleaseWitchLord(actorObject, actorPos);
 
@@ -121,10 +103,6 @@ namespace com.ixvoto.quest {
 
         [Server]
         private void CheckCollapseCell(GameObject actorObject, Vector3Int actorPos) {
-            if (!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.quest.BarakTorBarrowoftheWitchLord::CheckCollapseCell(UnityEngine.GameObject,UnityEngine.Vector3Int)' called when server was not active");
-                return;
-            }
             if (wallCollapsed) {
                 // already blocked
                 return;
@@ -166,10 +144,6 @@ namespace com.ixvoto.quest {
 
         [Server]
         private void CheckReleaseWitchLord(GameObject actorObject, Vector3Int actorPos) {
-            if (!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.quest.BarakTorBarrowoftheWitchLord::CheckReleaseWitchLord(UnityEngine.GameObject,UnityEngine.Vector3Int)' called when server was not active");
-                return;
-            }
             if (witchLordReleased == true) {
                 return;
             }
@@ -188,9 +162,9 @@ namespace com.ixvoto.quest {
             GameObject witchLord = GameObject.Instantiate(witchLordObject, witchLordSpawnPosition.position, witchLordSpawnPosition.rotation);
             NetworkServer.Spawn(witchLord);
             yield return new WaitForSeconds(1f);
-            VisibilityActivator va = witchLord.GetComponent<VisibilityActivator>();
-            if (null != va) {
-                va.ServerActivateVisible();
+            VisibilityActivator visibilityActivator = witchLord.GetComponent<VisibilityActivator>();
+            if (null != visibilityActivator) {
+                visibilityActivator.ServerActivateVisible();
             }
         }
 

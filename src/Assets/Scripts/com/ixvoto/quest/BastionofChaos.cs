@@ -71,7 +71,7 @@ namespace com.ixvoto.quest
             {
                 Quest = this,
                 TreasureTrapped = true,
-                TreasureSearchAndTriggerTrapHandler = TreadureRoomBSearchTriggerHandler,
+                TreasureSearchAndTriggerTrapHandler = TreasureRoomBSearchTriggerHandler,
                 TreasureSearchHandler = TreasureRoomBHandler,
                 TreasureSearchForTrapsHandler = TreasureRoomBSearchForTrapsHandler,
                 TreasureDisarmSuccessfulHandler = TreasureRoomBDisarmSuccessfulHandler,
@@ -103,7 +103,7 @@ namespace com.ixvoto.quest
         }
 
         [Server]
-        IEnumerator TreadureRoomBSearchTriggerHandler(GameObject hero)
+        IEnumerator TreasureRoomBSearchTriggerHandler(GameObject hero)
         {
             RpcMessageBox("Special Treasure Room", "The treasure chest contains a trap.\nThe stone gargoyle in the room activates and attacks.\nThe chest is otherwise empty.");
 

@@ -419,7 +419,7 @@ namespace com.ixvoto.quest
                 if (enemyActor != null)
                 {
                     // Tell the client about the damage in the hero's log
-                    RpcMessageBox("Damage Taken", enemyActor.GetComponent<EnemyActor>().EnemyName +
+                    RpcMessageBox("Damage Taken", enemyActor.EnemyName +
                                                                                         " takes 1 point of damage " +
                                                                                     "\nfrom being teleported on top of.");
 

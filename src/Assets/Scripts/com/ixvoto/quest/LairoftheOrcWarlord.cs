@@ -54,7 +54,7 @@ namespace com.ixvoto.quest
             {
                 Quest = this,
                 TreasureTrapped = true,
-                TreasureSearchAndTriggerTrapHandler = TreadureRoomCSearchTriggerHandler,
+                TreasureSearchAndTriggerTrapHandler = TreasureRoomCSearchTriggerHandler,
                 TreasureSearchHandler = TreasureRoomCHandler,
                 TreasureSearchForTrapsHandler = TreasureRoomCSearchForTrapsHandler,
                 TreasureDisarmSuccessfulHandler = TreasureRoomCDisarmSuccessfulHandler,
@@ -123,7 +123,7 @@ namespace com.ixvoto.quest
         }
 
         [Server]
-        private IEnumerator TreadureRoomCSearchTriggerHandler(GameObject hero)
+        private IEnumerator TreasureRoomCSearchTriggerHandler(GameObject hero)
         {
             RpcMessageBox("Special Treasure Room", "The treasure chest contains a trap.\nYou lose 1 body point in damage\nThe chest contains 100 gold coins.");
 

@@ -65,13 +65,13 @@ namespace com.ixvoto.quest
                 "\ncarry it to the exit in order to complete the quest." +
                 "\nWhile carrying treasure, you can only roll 1 red movement die.");
             heroesCarryingTreasure.Add(hero.GetComponent<HeroActor>().HeroType);
-            var heroGold = hero.GetComponent<PrinceMagnusGoldCarry>();
-            if (heroGold == null)
+            var goldCarry = hero.GetComponent<PrinceMagnusGoldCarry>();
+            if (goldCarry == null)
             {
                 Debug.LogError($"Hero {hero.name} does not have a PrinceMagnusGoldCarry component.");
                 yield break;
             }
-            heroGold.CarryingGold = true;
+            goldCarry.CarryingGold = true;
         }
         
         [Client]

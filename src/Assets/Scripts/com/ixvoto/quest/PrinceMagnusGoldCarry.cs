@@ -14,8 +14,8 @@ namespace com.ixvoto.quest
         {
             if (carryingGold == false)
                 return currentDice;
-            // In the finalize phase, drop one die but keep at least one
-            if (updatePhase == 1)
+            // In the add/subtract phase, drop one die but keep at least one
+            if (updatePhase == HeroMovementDice.MOVEMENT_DICE_MODIFIER_PHASE_ADDSUB)
                 currentDice = Mathf.Max(currentDice - 1, 1);
             return currentDice;
         }

@@ -32,10 +32,6 @@ namespace com.ixvoto.quest {
 
         [Server]
         public bool CanHandleSearchForTreasure(GameObject hero) {
-            if (!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Boolean com.ixvoto.quest.QuestRoomSpecialTreasure::CanHandleSearchForTreasure(UnityEngine.GameObject)' called when server was not active");
-                return default(bool);
-            }
             if (!this.hasBeenSearched) {
                 return true;
             }
@@ -47,10 +43,6 @@ namespace com.ixvoto.quest {
 
         [Server]
         public bool CanHandleSearchForTraps(GameObject hero) {
-            if (!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Boolean com.ixvoto.quest.QuestRoomSpecialTreasure::CanHandleSearchForTraps(UnityEngine.GameObject)' called when server was not active");
-                return default(bool);
-            }
             if (!this.TreasureTrapped) {
                 return false;
             }
@@ -65,10 +57,6 @@ namespace com.ixvoto.quest {
 
         [Server]
         public bool CanHandleDisarmFurnitureTraps(GameObject hero) {
-            if (!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Boolean com.ixvoto.quest.QuestRoomSpecialTreasure::CanHandleDisarmFurnitureTraps(UnityEngine.GameObject)' called when server was not active");
-                return default(bool);
-            }
             if (!this.TreasureTrapped) {
                 return false;
             }

@@ -35,7 +35,7 @@ namespace com.ixvoto.quest
             {
                 Quest = this,
                 TreasureTrapped = true,
-                TreasureSearchAndTriggerTrapHandler = TreadureRoomCSearchTriggerHandler,
+                TreasureSearchAndTriggerTrapHandler = TreasureRoomCSearchTriggerHandler,
                 TreasureSearchHandler = TreasureRoomCHandler,
                 TreasureSearchForTrapsHandler = TreasureRoomCSearchForTrapsHandler,
                 TreasureDisarmSuccessfulHandler = TreasureRoomCDisarmSuccessfulHandler,
@@ -68,7 +68,7 @@ namespace com.ixvoto.quest
         }
 
         [Server]
-        IEnumerator TreadureRoomCSearchTriggerHandler(GameObject hero)
+        IEnumerator TreasureRoomCSearchTriggerHandler(GameObject hero)
         {
             RpcMessageBox("Special Treasure Room", "The treasure chest contains a trap with poisonous gas.\nYou lose 3 body point in damage\nThe chest contains an artifact called the Elixer of Life.");
 

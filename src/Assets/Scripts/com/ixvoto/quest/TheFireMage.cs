@@ -123,11 +123,11 @@ namespace com.ixvoto.quest
             NetworkServer.Spawn(balurTeleport.gameObject);
             yield return new WaitForEndOfFrame();
 
-            CharacterHealth balurTeleportAlive = balurTeleport.GetComponent<CharacterHealth>();
+            CharacterHealth balurTeleportHealth = balurTeleport.GetComponent<CharacterHealth>();
 
             CharacterHealth balurHealth = oldBalur.GetComponent<CharacterHealth>();
 
-            balurTeleportAlive.ServerSetHealthInstant(balurHealth.Health);
+            balurTeleportHealth.ServerSetHealthInstant(balurHealth.Health);
 
             destroyObj = oldBalur;
 

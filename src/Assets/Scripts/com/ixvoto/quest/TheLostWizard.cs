@@ -14,7 +14,7 @@ namespace com.ixvoto.quest
     {
         [SyncVar] private bool canExitDungeon = false;
 
-        const string itemIDAxe="741180e0-2432-471d-a04e-adeb03e3189c";
+        const string borinsArmorItemID="741180e0-2432-471d-a04e-adeb03e3189c";
 
         public override void OnStartServer()
         {
@@ -36,7 +36,7 @@ namespace com.ixvoto.quest
         private void RegisterTreasureCells()
         {
             specialTreasureRooms.Add(8, new QuestRoomSpecialTreasure() { Quest = this, TreasureSearchHandler = TreasureRoomBHandler });
-            specialTreasureRooms.Add(1, new QuestRoomSpecialTreasure() { Quest = this, TreasureTrapped = true, TreasureSearchAndTriggerTrapHandler= TreadureRoomCSearchTriggerHandler, TreasureSearchHandler = TreasureRoomCHandler,TreasureSearchForTrapsHandler = TreasureRoomCSearchForTrapsHandler,TreasureDisarmSuccessfulHandler =TreasureRoomCDisarmSuccessfulHandler,TreasureDisarmFailedHandler =TreasureRoomCDisarmFailedHandler });
+            specialTreasureRooms.Add(1, new QuestRoomSpecialTreasure() { Quest = this, TreasureTrapped = true, TreasureSearchAndTriggerTrapHandler= TreasureRoomCSearchTriggerHandler, TreasureSearchHandler = TreasureRoomCHandler,TreasureSearchForTrapsHandler = TreasureRoomCSearchForTrapsHandler,TreasureDisarmSuccessfulHandler =TreasureRoomCDisarmSuccessfulHandler,TreasureDisarmFailedHandler =TreasureRoomCDisarmFailedHandler });
             specialTreasureRooms.Add(6, new QuestRoomSpecialTreasure() { Quest = this, TreasureSearchHandler = TreasureRoomDHandler });
         }
 
@@ -44,11 +44,11 @@ namespace com.ixvoto.quest
         private IEnumerator TreasureRoomBHandler(GameObject hero)
         {
             RpcMessageBox("Special Treasure Room","This is the weapons room. The first Hero who searches for\ntreasure in this room will find the magical artifact,\nBorin's Armor.");
-            Inventory form = hero.GetComponent<Inventory>();
-            if (form != null)
+            Inventory inventory = hero.GetComponent<Inventory>();
+            if (inventory != null)
             {
-                var bobby = InventoryItem.GetFromID(itemIDAxe);
-                form.AddItem(bobby);
+                var borinsArmor = InventoryItem.GetFromID(borinsArmorItemID);
+                inventory.AddItem(borinsArmor);
             }
             yield return null;
         }
@@ -61,16 +61,16 @@ namespace com.ixvoto.quest
         }
 
         [Server]
-        private IEnumerator TreadureRoomCSearchTriggerHandler(GameObject hero)
+        private IEnumerator TreasureRoomCSearchTriggerHandler(GameObject hero)
         {
             RpcMessageBox("Special Treasure Room", "The treasure chest contains a trap.\nYou lose 2 body points in damage\nThis treasure chest is empty.");
-            CharacterHealth dude = hero.GetComponent<CharacterHealth>();
-            if(dude==null)
+            CharacterHealth health = hero.GetComponent<CharacterHealth>();
+            if(health==null)
             {
                 Debug.LogError("Hero "+hero.name+" has no CharacterHealth component.");
                 yield break;
             }
-            yield return dude.AdjustHealth(-2);
+            yield return health.AdjustHealth(-2);
 
         }
 
@@ -92,13 +92,13 @@ namespace com.ixvoto.quest
         private IEnumerator TreasureRoomCDisarmFailedHandler(GameObject hero)
         {
             RpcMessageBox("Disarm Trap", "You have failed to disarm the trap.\nYou take 2 body points of damage");
-            CharacterHealth dude = hero.GetComponent<CharacterHealth>();
-            if (dude == null)
+            CharacterHealth health = hero.GetComponent<CharacterHealth>();
+            if (health == null)
             {
                 Debug.LogError("Hero " + hero.name + " has no CharacterHealth component.");
                 yield break;
             }
-            yield return dude.AdjustHealth(-2);
+            yield return health.AdjustHealth(-2);
         }
 
         [Server]

@@ -47,7 +47,7 @@ namespace com.ixvoto.quest
             {
                 Quest = this,
                 TreasureTrapped = true,
-                TreasureSearchAndTriggerTrapHandler = TreadureRoomASearchTriggerHandler,
+                TreasureSearchAndTriggerTrapHandler = TreasureRoomASearchTriggerHandler,
                 TreasureSearchHandler = TreasureRoomAHandler,
                 TreasureSearchForTrapsHandler = TreasureRoomASearchForTrapsHandler,
                 TreasureDisarmSuccessfulHandler = TreasureRoomADisarmSuccessfulHandler,
@@ -68,7 +68,7 @@ namespace com.ixvoto.quest
         }
 
         [Server]
-        private IEnumerator TreadureRoomASearchTriggerHandler(GameObject hero)
+        private IEnumerator TreasureRoomASearchTriggerHandler(GameObject hero)
         {
             RpcMessageBox("Special Treasure Room", "The treasure chest has a trap with a poison needle on it.\nYou lose 1 body point in damage\nThe chest is empty.");
             var health = hero.GetComponent<CharacterHealth>();
@@ -203,13 +203,13 @@ namespace com.ixvoto.quest
                 return;
             }
             
-            var netidentity = gameObject.GetComponent<HeroActor>();
-            if (netidentity == null)
+            var heroActor = gameObject.GetComponent<HeroActor>();
+            if (heroActor == null)
             {
                 Debug.LogError("Missing HeroActo component on " + gameObject.name);
                 return;
             }
-            netidentity.netIdentity.AssignClientAuthority(currentTurn.Player.connectionToClient);
+            heroActor.netIdentity.AssignClientAuthority(currentTurn.Player.connectionToClient);
             
             turnManager.AddNextTurn(gameObject);
             StartCoroutine(StartAnimateVisibleEverythingInDungeon());

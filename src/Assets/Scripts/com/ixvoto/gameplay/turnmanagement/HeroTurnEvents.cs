@@ -110,9 +110,9 @@ namespace com.ixvoto.gameplay.turnmanagement
         /// </summary>
         public IEnumerable<HeroTurnEvent> GetEvents()
         {
-            foreach (var guid in turnEvents)
+            foreach (var turnEvent in turnEvents)
             {
-                yield return guid;
+                yield return turnEvent;
             }
         }
     }

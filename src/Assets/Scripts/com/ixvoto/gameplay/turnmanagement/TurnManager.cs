@@ -54,11 +54,6 @@ namespace com.ixvoto.gameplay.turnmanagement
         [Server]
         public void BeginPlay()
         {
-            if (!NetworkServer.active)
-            {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.gameplay.turnmanagement.TurnManager::BeginPlay()' called when server was not active");
-                return;
-            }
             turnNumber = 0;
 
             FindObjectOfType<gameplay.spells.HeroSpellDraftProxy>().StartSpellDraft();
@@ -81,7 +76,7 @@ namespace com.ixvoto.gameplay.turnmanagement
                     Player = gameConfig.GetPlayerControllingHero(hero),
                     Hero = hero
                 };
-                turn.HeroGameObject = System.Linq.Enumerable.Where(heroesInGame, ha => ha.HeroType == hero).FirstOrDefault().gameObject;
+                turn.HeroGameObject = heroesInGame.Where(ha => ha.HeroType == hero).FirstOrDefault().gameObject;
                 turns.Add(turn);
             }
 
@@ -101,11 +96,6 @@ namespace com.ixvoto.gameplay.turnmanagement
         [Server]
         public void AddNextTurn(GameObject gameObject)
         {
-            if (!NetworkServer.active)
-            {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.gameplay.turnmanagement.TurnManager::AddNextTurn(UnityEngine.GameObject)' called when server was not active");
-                return;
-            }
             GameTurn nextTurn = new GameTurn
             {
                 IsPlayerTurn = true,
@@ -131,11 +121,6 @@ namespace com.ixvoto.gameplay.turnmanagement
         [Server]
         public void RemoveHeroTurns(GameObject hero)
         {
-            if (!NetworkServer.active)
-            {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.gameplay.turnmanagement.TurnManager::RemoveHeroTurns(UnityEngine.GameObject)' called when server was not active");
-                return;
-            }
             if(turns.Count == 2)
             {
                 // End mission
@@ -157,11 +142,6 @@ namespace com.ixvoto.gameplay.turnmanagement
         [Server]
         public void EndHeroTurn(GameObject hero)
         {
-            if (!NetworkServer.active)
-            {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.gameplay.turnmanagement.TurnManager::EndHeroTurn(UnityEngine.GameObject)' called when server was not active");
-                return;
-            }
             if (!currentTurn.IsPlayerTurn || currentTurn.HeroGameObject != hero)
             {
                 return;
@@ -173,11 +153,6 @@ namespace com.ixvoto.gameplay.turnmanagement
         [Server]
         public void EndEnemyTurn()
         {
-            if (!NetworkServer.active)
-            {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.gameplay.turnmanagement.TurnManager::EndEnemyTurn()' called when server was not active");
-                return;
-            }
             if(currentTurn.IsPlayerTurn)
             {
                 return;
@@ -189,11 +164,6 @@ namespace com.ixvoto.gameplay.turnmanagement
         [Server]
         private void ServerIncrementCurrentTurn()
         {
-            if (!NetworkServer.active)
-            {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.gameplay.turnmanagement.TurnManager::ServerIncrementCurrentTurn()' called when server was not active");
-                return;
-            }
             int nextTurnIdx = 0;
             for (int i = 0; i < turns.Count; i++)
             {
@@ -223,11 +193,6 @@ namespace com.ixvoto.gameplay.turnmanagement
         [Server]
         private void KillOffDeadPlayers()
         {
-            if (!NetworkServer.active)
-            {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.gameplay.turnmanagement.TurnManager::KillOffDeadPlayers()' called when server was not active");
-                return;
-            }
             HeroActor[] allHeroes = FindObjectsOfType<HeroActor>();
             if (allHeroes == null)
             {
@@ -254,22 +219,12 @@ namespace com.ixvoto.gameplay.turnmanagement
         [Server]
         private void StartServerFirstTurn()
         {
-            if (!NetworkServer.active)
-            {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.gameplay.turnmanagement.TurnManager::StartServerFirstTurn()' called when server was not active");
-                return;
-            }
             ServerStartTurn(turns[0], true);
         }
 
         [Server]
         private void ServerStartTurn(GameTurn gameTurn, bool isFirstTurn=false)
         {
-            if (!NetworkServer.active)
-            {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.gameplay.turnmanagement.TurnManager::ServerStartTurn(com.ixvoto.gameplay.turnmanagement.TurnManager/GameTurn,System.Boolean)' called when server was not active");
-                return;
-            }
             turnNumber += 1;
             if (!isFirstTurn)
             {
@@ -283,11 +238,6 @@ namespace com.ixvoto.gameplay.turnmanagement
         [Server]
         private void NotifyServerTurnStarting()
         {
-            if (!NetworkServer.active)
-            {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.gameplay.turnmanagement.TurnManager::NotifyServerTurnStarting()' called when server was not active");
-                return;
-            }
             ServerTurnStarted?.Invoke(currentTurn);
 
             QuestBase quest = FindObjectOfType<QuestBase>();
@@ -300,22 +250,12 @@ namespace com.ixvoto.gameplay.turnmanagement
         [Server]
         private void NotifyServerTurnEnding()
         {
-            if (!NetworkServer.active)
-            {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.gameplay.turnmanagement.TurnManager::NotifyServerTurnEnding()' called when server was not active");
-                return;
-            }
             ServerTurnEnded?.Invoke(CurrentTurn);
         }
 
         [Client]
         private void CurrentTurnUpdated(GameTurn oldTurn, GameTurn newTurn)
         {
-            if (!NetworkClient.active)
-            {
-                Debug.LogWarning("[Client] function 'System.Void com.ixvoto.gameplay.turnmanagement.TurnManager::CurrentTurnUpdated(com.ixvoto.gameplay.turnmanagement.TurnManager/GameTurn,com.ixvoto.gameplay.turnmanagement.TurnManager/GameTurn)' called when client was not active");
-                return;
-            }
             ClientTurnEnded?.Invoke(oldTurn);
             ClientTurnStarted?.Invoke(newTurn);
         }

@@ -69,10 +69,6 @@ namespace com.ixvoto.quest.common {
 
         [Server]
         public virtual GameObject GetWanderingMonster() {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'UnityEngine.GameObject com.ixvoto.quest.common.QuestBase::GetWanderingMonster()' called when server was not active");
-                return default;
-            }
             return wanderingMonster;
         }
 
@@ -89,32 +85,30 @@ namespace com.ixvoto.quest.common {
             }
 
             Vector3Int[] positions = RoomManager.RoomToPositions(heroRoom);
-            Vector3Int[] tmpPos = positions;
-            foreach(Vector3Int position in tmpPos) {
+            foreach(Vector3Int position in positions) {
                 if(!CollisionTest.CellContains(position, CollisionTest.ENEMY_DISALLOW_MOVEMENT_END_ARRAY)) {
                     if(AttackLogic.CanEnemyAttackHeroFrom(position, hero)) {
-                        GameObject wm = Instantiate(wanderingMonster);
-                        wm.transform.position = position;
-                        NetworkServer.Spawn(wm);
+                        GameObject monster = Instantiate(wanderingMonster);
+                        monster.transform.position = position;
+                        NetworkServer.Spawn(monster);
                         yield return new WaitForSeconds(1);
-                        VisibilityActivator visibilityActivator = wm.GetComponent<VisibilityActivator>();
+                        VisibilityActivator visibilityActivator = monster.GetComponent<VisibilityActivator>();
                         if(visibilityActivator != null) {
                             visibilityActivator.ServerActivateVisible();
                         }
                         yield return new WaitForSeconds(5);
-                        EnemyAttacker attacker = wm.GetComponent<EnemyAttacker>();
+                        EnemyAttacker attacker = monster.GetComponent<EnemyAttacker>();
                         yield return attacker.AttackHero(hero.GetComponent<HeroActor>());
                         yield break;
                     }
                 }
             }
 
-            tmpPos = positions;
-            foreach(Vector3Int position in tmpPos) {
+            foreach(Vector3Int position in positions) {
                 if(!CollisionTest.CellContains(position, CollisionTest.ENEMY_DISALLOW_MOVEMENT_END_ARRAY)) {
-                    GameObject wm = Instantiate(wanderingMonster);
-                    wm.transform.position = position;
-                    NetworkServer.Spawn(wm);
+                    GameObject monster = Instantiate(wanderingMonster);
+                    monster.transform.position = position;
+                    NetworkServer.Spawn(monster);
                     yield break;
                 }
             }
@@ -122,10 +116,6 @@ namespace com.ixvoto.quest.common {
 
         [Server]
         private void SaveQuestCompletionGamestate() {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.quest.common.QuestBase::SaveQuestCompletionGamestate()' called when server was not active");
-                return;
-            }
             PersistentGameState.LastCompletedQuestIndex = QuestNavigator.CurrentQuestIndex;
             PersistentGameState.HeroEquipment = HeroEquipment;
             PersistentGameState.HeroInventoryItems = HeroInventoryItems;
@@ -135,10 +125,6 @@ namespace com.ixvoto.quest.common {
 
         [Server]
         public virtual void InitiateEndMission() {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.quest.common.QuestBase::InitiateEndMission()' called when server was not active");
-                return;
-            }
             if(DidSucceedMission()) {
                 ProcessMissionSuccess();
                 SaveQuestCompletionGamestate();
@@ -150,27 +136,15 @@ namespace com.ixvoto.quest.common {
 
         [Server]
         protected virtual bool DidSucceedMission() {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Boolean com.ixvoto.quest.common.QuestBase::DidSucceedMission()' called when server was not active");
-                return default;
-            }
             return herosExited.Count > 0;
         }
 
         [Server]
         protected virtual void ProcessMissionSuccess() {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.quest.common.QuestBase::ProcessMissionSuccess()' called when server was not active");
-                return;
-            }
         }
 
         [Client]
         public virtual PremovementHeroCheckResults PremovementHeroCheck(HeroActor heroActor, Vector3Int initialPosition, Vector3Int newPosition) {
-            if(!NetworkClient.active) {
-                Debug.LogWarning("[Client] function 'com.ixvoto.quest.common.QuestBase.PremovementHeroCheckResults com.ixvoto.quest.common.QuestBase::PremovementHeroCheck(com.ixvoto.gameplay.characters.HeroActor,UnityEngine.Vector3Int,UnityEngine.Vector3Int)' called when client was not active");
-                return default;
-            }
             return new PremovementHeroCheckResults() {
                 Type = PremovementHeroCheckResultsType.Default
             };
@@ -178,10 +152,6 @@ namespace com.ixvoto.quest.common {
 
         [Server]
         public virtual ActorEnterCellFeedback ActorEnteredCell(GameObject characterObject, Vector3Int currentPosition) {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'com.ixvoto.quest.common.QuestBase.ActorEnterCellFeedback com.ixvoto.quest.common.QuestBase::ActorEnteredCell(UnityEngine.GameObject,UnityEngine.Vector3Int)' called when server was not active");
-                return default;
-            }
             HeroActor heroActor = characterObject.GetComponent<HeroActor>();
             if(heroActor != null) {
                 if(IsAppoachingTrapValidator.IsApproachingTrap(characterObject, out Vector3Int trapSearch, out bool jumpTrapApproach, out bool disarmTrapApproach)) {
@@ -189,12 +159,12 @@ namespace com.ixvoto.quest.common {
                         bool isTrap = CollisionTest.CellContains(currentPosition, CollisionTest.TRIGGERABLE_TRAP_ARRAY, out Collider otherCollider);
                         bool isNotTriggeredTrap = isTrap;
                         if(isTrap) {
-                            Trap t = otherCollider == null ? null : otherCollider.GetComponentInParent<Trap>();
-                            if(t == null || t.GetIsTriggered()) {
+                            Trap trap = otherCollider == null ? null : otherCollider.GetComponentInParent<Trap>();
+                            if(trap == null || trap.GetIsTriggered()) {
                                 isNotTriggeredTrap = false;
                             }
                         }
-                        if(isTrap & jumpTrapApproach || isNotTriggeredTrap & disarmTrapApproach) {
+                        if(isTrap && jumpTrapApproach || isNotTriggeredTrap && disarmTrapApproach) {
                             if(jumpTrapApproach) {
                                 StartCoroutine(ProcessJumpTrap(characterObject));
                             } else if(disarmTrapApproach) {
@@ -229,10 +199,6 @@ namespace com.ixvoto.quest.common {
 
         [Client]
         protected virtual PremovementHeroCheckResults? CheckStairwayExitAttempt(HeroActor heroActor, Vector3Int initialPosition, Vector3Int newPosition, Func<HeroActor, bool> canExitValidator = null, string exitDisallowedMessage = "") {
-            if(!NetworkClient.active) {
-                Debug.LogWarning("[Client] function 'System.Nullable`1<com.ixvoto.quest.common.QuestBase.PremovementHeroCheckResults> com.ixvoto.quest.common.QuestBase::CheckStairwayExitAttempt(com.ixvoto.gameplay.characters.HeroActor,UnityEngine.Vector3Int,UnityEngine.Vector3Int,System.Func`2<com.ixvoto.gameplay.characters.HeroActor,System.Boolean>,System.String)' called when client was not active");
-                return default;
-            }
             if(!CollisionTest.CellContains(initialPosition, "Stairway") && CollisionTest.CellContains(newPosition, "Stairway")) {
                 bool canExit = true;
                 if(canExitValidator != null) {
@@ -253,10 +219,6 @@ namespace com.ixvoto.quest.common {
         }
         [Server]
         protected virtual ActorEnterCellFeedback? CheckStairwayExitAttempt(GameObject actorObject, Vector3Int actorPos) {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Nullable`1<com.ixvoto.quest.common.QuestBase.ActorEnterCellFeedback> com.ixvoto.quest.common.QuestBase::CheckStairwayExitAttempt(UnityEngine.GameObject,UnityEngine.Vector3Int)' called when server was not active");
-                return default;
-            }
             HeroActor heroActor = actorObject.GetComponent<HeroActor>();
             if(heroActor != null) {
                 if(!CollisionTest.CellContains(actorPos, "Stairway")) {
@@ -281,15 +243,11 @@ namespace com.ixvoto.quest.common {
 
         [Server]
         private bool TriggerTrapCells(GameObject hero, Vector3Int pos) {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Boolean com.ixvoto.quest.common.QuestBase::TriggerTrapCells(UnityEngine.GameObject,UnityEngine.Vector3Int)' called when server was not active");
-                return default;
-            }
             bool triggered = false;
-            if(CollisionTest.CellContains(Vector3Int.RoundToInt(pos), CollisionTest.TRIGGERABLE_TRAP_ARRAY, out Collider otherCollider)) {
-                SearchableTrap t = otherCollider.GetComponentInParent<SearchableTrap>();
-                if(t != null) {
-                    t.ServerTriggerTrap(hero);
+            if(CollisionTest.CellContains(pos, CollisionTest.TRIGGERABLE_TRAP_ARRAY, out Collider otherCollider)) {
+                SearchableTrap trap = otherCollider.GetComponentInParent<SearchableTrap>();
+                if(trap != null) {
+                    trap.ServerTriggerTrap(hero);
                     triggered = true;
                 }
             }
@@ -313,10 +271,6 @@ namespace com.ixvoto.quest.common {
 
         [Server]
         public virtual bool LastSearchForTrapsFoundTrap() {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Boolean com.ixvoto.quest.common.QuestBase::LastSearchForTrapsFoundTrap()' called when server was not active");
-                return default;
-            }
             return _lastSearchForTrapsFound;
         }
         [Server]
@@ -379,9 +333,9 @@ namespace com.ixvoto.quest.common {
             } else {
                 DisarmTrapAttemptEventCreator.AttemptDisarmTrap(hero, disarmPos, true);
                 if(CollisionTest.CellContains(disarmPos, CollisionTest.TRIGGERABLE_TRAP_ARRAY, out Collider otherCollider)) {
-                    SearchableTrap t = otherCollider.GetComponentInParent<SearchableTrap>();
-                    if(t != null) {
-                        NetworkServer.Destroy(t.gameObject);
+                    SearchableTrap trap = otherCollider.GetComponentInParent<SearchableTrap>();
+                    if(trap != null) {
+                        NetworkServer.Destroy(trap.gameObject);
                     }
                 }
                 RpcMessageBox("Disarm Trap", "You have successfully disarmed the trap.");
@@ -393,8 +347,8 @@ namespace com.ixvoto.quest.common {
             if(heroRoom < 0) {
                 return false;
             }
-            foreach(TreasureSearchTrack dt in treasureSearchTracking) {
-                if(dt.player == hero && dt.roomId == heroRoom) {
+            foreach(TreasureSearchTrack track in treasureSearchTracking) {
+                if(track.player == hero && track.roomId == heroRoom) {
                     return false;
                 }
             }
@@ -463,10 +417,6 @@ namespace com.ixvoto.quest.common {
 
         [Server]
         private void InitializeTreasureCards() {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.quest.common.QuestBase::InitializeTreasureCards()' called when server was not active");
-                return;
-            }
             remainingTreasureCards.Clear();
             foreach(TreasureCard card in TreasureCard.GetAllItems()) {
                 for(int i = 0; i < card.GetCardQuantity(); i++) {
@@ -477,42 +427,22 @@ namespace com.ixvoto.quest.common {
 
         [Server]
         public virtual void HeroKilledEnemy(GameObject hero, GameObject enemy) {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.quest.common.QuestBase::HeroKilledEnemy(UnityEngine.GameObject,UnityEngine.GameObject)' called when server was not active");
-                return;
-            }
         }
 
         [Server]
         public virtual void SpellDraftCompleted() {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.quest.common.QuestBase::SpellDraftCompleted()' called when server was not active");
-                return;
-            }
         }
 
         [Server]
         public virtual void NotifyHeroStarted(GameObject hero) {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.quest.common.QuestBase::NotifyHeroStarted(UnityEngine.GameObject)' called when server was not active");
-                return;
-            }
         }
 
         [Server]
         public virtual void NotifyTurnStarting() {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.quest.common.QuestBase::NotifyTurnStarting()' called when server was not active");
-                return;
-            }
         }
 
         [Server]
         public void HeroExitDungeon(HeroActor heroActor) {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.quest.common.QuestBase::HeroExitDungeon(com.ixvoto.gameplay.characters.HeroActor)' called when server was not active");
-                return;
-            }
             if(HeroTypeUtils.GetNormalCharacterTypes().Contains(heroActor.HeroType)) {
                 CacheHeroState(heroActor.gameObject);
             }
@@ -524,10 +454,6 @@ namespace com.ixvoto.quest.common {
 
         [Server]
         private void CacheHeroState(GameObject hero) {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.quest.common.QuestBase::CacheHeroState(UnityEngine.GameObject)' called when server was not active");
-                return;
-            }
             HeroType type = HeroType.Other;
             HeroActor heroActor = hero.GetComponent<HeroActor>();
             if(heroActor != null) {

@@ -62,11 +62,6 @@ namespace com.ixvoto.quest.test
         [Server]
         protected override void ProcessMissionSuccess()
         {
-            if (!NetworkServer.active)
-            {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.quest.test.TheMaze::ProcessMissionSuccess()' called when server was not active");
-                return;
-            }
         }
     }
 }

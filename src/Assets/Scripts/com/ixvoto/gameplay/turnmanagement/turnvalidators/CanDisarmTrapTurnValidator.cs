@@ -1,3 +1,4 @@
+using System.Linq;
 using turnevents = com.ixvoto.gameplay.turnmanagement.turnevents;
 using UnityEngine;
 
@@ -58,7 +59,7 @@ namespace com.ixvoto.gameplay.turnmanagement.turnvalidators
             }
 
             // only allow dwarves or heroes with toolkit to disarm
-            else if(heroActor.HeroType != common.types.HeroType.Dwarf && !System.Linq.Enumerable.Contains(heroInv.GetAllItems(), toolkitInvItem))
+            else if(heroActor.HeroType != common.types.HeroType.Dwarf && !heroInv.GetAllItems().Contains(toolkitInvItem))
             {
                 allowDisarmAttempt = false;
             }

@@ -13,7 +13,7 @@ namespace com.ixvoto.gameplay.turnmanagement.turnvalidators
             {
                 return false;
             }
-            bool inPitTrap = false;
+            bool inFallingRockTrap = false;
             bool canEndTurn = true;
 
             bool inJumpTrap = false;
@@ -22,14 +22,14 @@ namespace com.ixvoto.gameplay.turnmanagement.turnvalidators
             {
                 if (t.EventType == turnevents.HeroTurnEventType.TriggerFallingRockTrap)
                 {
-                    inPitTrap = true;
+                    inFallingRockTrap = true;
                     canEndTurn = false;
                 }
                     
-                if(inPitTrap && t.EventType == turnevents.HeroTurnEventType.MovementStepCompleted)
+                if(inFallingRockTrap && t.EventType == turnevents.HeroTurnEventType.MovementStepCompleted)
                 {
                     canEndTurn = true;
-                    inPitTrap = false;
+                    inFallingRockTrap = false;
                 }
                 
                 
