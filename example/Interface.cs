@@ -11,7 +11,7 @@ using Mirror;
 using UnityEngine;
 using UnityEngine.UI;
 using static Example.Scene;
-using CombatDiceRoller = com.ixvoto.gameplay.combat.AttackDiceRollerUI;
+using CombatAttackDiceRollerUI = com.ixvoto.gameplay.combat.AttackDiceRollerUI;
 
 namespace Example
 {
@@ -189,7 +189,7 @@ namespace Example
             GameObject panel = New(name + ".panel", root.transform);
             roll = Button(name + ".rollButton", panel.transform);
             close = Button(name + ".closeButton", panel.transform);
-            return Add<T>(root, "diceRoller", DiceRoller<CombatDiceRoller>(name + ".diceRoller", dice.transform),
+            return Add<T>(root, "diceRoller", DiceRoller<CombatAttackDiceRollerUI>(name + ".diceRoller", dice.transform),
                 "AttackDiceGameObject", dice, "UIGameObject", panel, "rollButton", roll, "closeButton", close);
         }
 

@@ -120,7 +120,7 @@ namespace com.ixvoto.gameplay
             var highPos = position;
             highPos.y = 100;
             var direction = highPos - lowPos;
-            return Physics.Raycast((Vector3)lowPos, (Vector3)direction, out raycastHit, Vector3Int.Distance(lowPos, highPos), LayerMask.GetMask(layerMask));
+            return Physics.Raycast(lowPos, direction, out raycastHit, Vector3Int.Distance(lowPos, highPos), LayerMask.GetMask(layerMask));
         }
 
         /// <summary>
@@ -396,7 +396,7 @@ namespace com.ixvoto.gameplay
         public static bool PathIntersects(Vector3Int startPos, Vector3Int endPos, string[] layerMask, out RaycastHit raycastHit)
         {
             var direction = endPos - startPos;
-            return Physics.Raycast((Vector3)startPos, (Vector3)direction, out raycastHit, Vector3Int.Distance(startPos, endPos), LayerMask.GetMask(layerMask));
+            return Physics.Raycast(startPos, direction, out raycastHit, Vector3Int.Distance(startPos, endPos), LayerMask.GetMask(layerMask));
         }
         
         /// <summary>
@@ -413,7 +413,7 @@ namespace com.ixvoto.gameplay
             var startPos = new Vector3Int(start.Horizontal, 0, start.Vertical);
             var endPos = new Vector3Int(end.Horizontal, 0, end.Vertical);
             var direction = endPos - startPos;
-            return Physics.Raycast((Vector3)startPos, (Vector3)direction, out raycastHit, Vector3Int.Distance(startPos, endPos), LayerMask.GetMask(layerMask));
+            return Physics.Raycast(startPos, direction, out raycastHit, Vector3Int.Distance(startPos, endPos), LayerMask.GetMask(layerMask));
         }
 
         /// <summary>
@@ -560,7 +560,7 @@ namespace com.ixvoto.gameplay
         public static bool PathIntersects(Vector3Int startPos, Vector3Int endPos, string layerMask, out RaycastHit raycastHit)
         {
             var direction = endPos - startPos;
-            return Physics.Raycast((Vector3)startPos, (Vector3)direction, out raycastHit, Vector3Int.Distance(startPos, endPos), LayerMask.GetMask(new[] { layerMask }));
+            return Physics.Raycast(startPos, direction, out raycastHit, Vector3Int.Distance(startPos, endPos), LayerMask.GetMask(new[] { layerMask }));
         }
 
         /// <summary>

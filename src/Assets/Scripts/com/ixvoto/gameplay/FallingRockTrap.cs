@@ -12,11 +12,6 @@ namespace com.ixvoto.gameplay {
     public class FallingRockTrap : SearchableTrap {
         [Server]
         public override void ServerDisplaySearched() {
-            if (!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.gameplay.FallingRockTrap::ServerDisplaySearched()' called when server was not active");
-                return;
-            }
-
             RpcDisplaySearched();
         }
 
@@ -71,11 +66,6 @@ namespace com.ixvoto.gameplay {
 
         [Server]
         public void CmdDestroyTrap() {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.gameplay.FallingRockTrap::CmdDestroyTrap()' called when server was not active");
-                return;
-            }
-
             NetworkServer.Destroy(gameObject);
         }
 

@@ -10,11 +10,6 @@ namespace com.ixvoto.gameplay {
         [Client]
         public void RequestedRollFallingRockTrapDamage(GameObject trap)
         {
-            if(!NetworkClient.active) {
-                Debug.LogWarning("[Client] function 'System.Void com.ixvoto.gameplay.FallingRockTrapUiProxy::RequestedRollFallingRockTrapDamage(UnityEngine.GameObject)' called when client was not active");
-                return;
-            }
-
             CmdRollFallingRockTrapDamage(trap);
         }
 
@@ -25,11 +20,6 @@ namespace com.ixvoto.gameplay {
 
         [Server]
         private void RollFallingRockTrapDamage(GameObject trap) {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.gameplay.FallingRockTrapUiProxy::RollFallingRockTrapDamage(UnityEngine.GameObject)' called when server was not active");
-                return;
-            }
-
             var diceRoll = CombatDiceRoll.Roll(3);
 
             var rollList = new System.Collections.Generic.List<CombatDie.Faces>();

@@ -37,11 +37,11 @@ namespace com.ixvoto.gameplay
             // For each hit see if we are hitting a raycast handler - call the first one that does
             foreach (RaycastHit hit in hits)
             {
-                IRaycastable[] IRaycastables = hit.transform.GetComponentsInParent<IRaycastable>().Union(hit.transform.GetComponentsInChildren<IRaycastable>()).ToArray();
+                IRaycastable[] raycastables = hit.transform.GetComponentsInParent<IRaycastable>().Union(hit.transform.GetComponentsInChildren<IRaycastable>()).ToArray();
 
-                foreach (IRaycastable IRaycastable in IRaycastables)
+                foreach (IRaycastable raycastable in raycastables)
                 {
-                    if (IRaycastable.HandleRaycast())
+                    if (raycastable.HandleRaycast())
                     {
                         return;
                     }

@@ -12,11 +12,6 @@ namespace com.ixvoto.gameplay {
     public class PitTrap : SearchableTrap {
         [Server]
         public override void ServerDisplaySearched() {
-            if (!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.gameplay.PitTrap::ServerDisplaySearched()' called when server was not active");
-                return;
-            }
-
             if(!objectTriggered) {
                 RpcDisplaySearched();
             }
@@ -96,11 +91,6 @@ namespace com.ixvoto.gameplay {
 
         [Server]
         public void CmdDestroyTrap() {
-            if(!NetworkServer.active) {
-                Debug.LogWarning("[Server] function 'System.Void com.ixvoto.gameplay.PitTrap::CmdDestroyTrap()' called when server was not active");
-                return;
-            }
-
             NetworkServer.Destroy(gameObject);
         }
 

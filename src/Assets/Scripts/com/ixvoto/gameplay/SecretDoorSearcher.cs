@@ -42,17 +42,17 @@ namespace com.ixvoto.gameplay {
             var position = Vector3Int.RoundToInt(transform.position);
             var heroRoom = RoomManager.LocationToRoom(position);
             var anyDoorFound = false;
-            var sDoors = FindObjectsOfType<SecretDoor>();
-            foreach(var sDoor in sDoors) {
-                if(!sDoor.IsFound) {
-                    foreach(var location in sDoor.SearchTargets) {
+            var secretDoors = FindObjectsOfType<SecretDoor>();
+            foreach(var secretDoor in secretDoors) {
+                if(!secretDoor.IsFound) {
+                    foreach(var location in secretDoor.SearchTargets) {
                         var doorPosition = Vector3Int.RoundToInt(location.position);
                         var doorRoom = RoomManager.LocationToRoom(doorPosition);
                         if(doorRoom == heroRoom) {
                             var pathIsClear = !CollisionTest.PathIntersects(position, doorPosition, CollisionTest.HERO_VISIBILITY_OBSTRUCTIONS_ARRAY);
                             if(pathIsClear) {
                                 anyDoorFound = true;
-                                sDoor.ServerEnableDoor();
+                                secretDoor.ServerEnableDoor();
                             }
                         }
                     }

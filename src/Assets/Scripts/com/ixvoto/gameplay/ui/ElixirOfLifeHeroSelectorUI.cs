@@ -18,9 +18,9 @@ namespace com.ixvoto.gameplay.ui
         
         private void Awake()
         {
-            foreach (Transform flag in transform)
+            foreach (Transform child in transform)
             {
-                flag.gameObject.SetActive(false);
+                child.gameObject.SetActive(false);
             }
         }
 
@@ -28,9 +28,9 @@ namespace com.ixvoto.gameplay.ui
         {
             this.selectorAction = selectorAction;
             
-            foreach (Transform flag in transform)
+            foreach (Transform child in transform)
             {
-                flag.gameObject.SetActive(true);
+                child.gameObject.SetActive(true);
             }
 
             var questManager = FindObjectOfType<QuestBase>();
@@ -67,9 +67,9 @@ namespace com.ixvoto.gameplay.ui
         }
         private void HeroTypeSelected(HeroType heroType)
         {
-            foreach (Transform flag in transform)
+            foreach (Transform child in transform)
             {
-                flag.gameObject.SetActive(false);
+                child.gameObject.SetActive(false);
             }
             selectorAction?.Invoke(heroType);
         }

@@ -13,7 +13,7 @@ namespace Tests
     /// Each quest's own rules, played alone by the Barbarian (the other heroes fall at the start): its goal opens
     /// the stairway, and its reward is paid when the Barbarian leaves.
     /// </summary>
-    public class QuestTests
+    public partial class QuestTests
     {
         [Fact]
         public void TheTrialOpensTheStairwayOnceVeragIsDestroyed()

@@ -8,8 +8,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The quests' own rules, part two.</summary>
-    public class QuestTests2
+    // The Fire Mage to Return to Barak Tor, the Quest 13 trap and the test quest.
+    public partial class QuestTests
     {
         [Fact]
         public void BalurEscapesToHisDestinationWithHisBodyPointsAndHisDeathPays100Gold()
